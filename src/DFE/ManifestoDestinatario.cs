@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.IO;
 using System.Xml;
-using DalneBex.Componentes;
 using DalneBex.Utilitarios;
 
 namespace DalneBex.DFE

@@ -1,7 +1,6 @@
 using DalneBex.DB;
 using DalneBex.ModelosDAO;
 using DalneBex.Padrao;
-using DalneBex.Util;
 using System;
 using System.IO;
 using System.Linq;

@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using DalneBex.DB;
+using DadosDB = DalneBex.DB.DadosDBAttribute;
 using DalneBex.Utilitarios;
 using DalneBex.Modelos;
 

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Dynamic;
 using System.Linq;
-using DalneBex.Conversores;
 using DalneBex.Modelos;
 using DalneBex.Utilitarios;
-using DalneBex.Vendas;
 
 namespace DalneBex.Tabelas_Virtuais
 {

@@ -1,0 +1,19 @@
+using System;
+using System.Windows.Forms;
+using DalneBex.Utilitarios;
+
+namespace DalneBex
+{
+    static class Program
+    {
+        /// <summary>
+        /// Ponto de entrada da aplicação.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            AppInfo.Configuracao = AppConfiguracao.CarregarConfiguracao();
+            Application.Run(new Form1());
+        }
+    }
+}

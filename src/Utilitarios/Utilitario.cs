@@ -1,0 +1,94 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Text;
+using System.Windows.Forms;
+
+namespace DalneBex.Utilitarios
+{
+    /// <summary>
+    /// Funções de uso geral da aplicação: validação de texto, log e mensagens ao usuário.
+    /// </summary>
+    public static class Utilitario
+    {
+        #region Texto
+
+        public static bool StringIsNullOrEmptyOrWhiteSpace(this string texto)
+        {
+            return string.IsNullOrWhiteSpace(texto);
+        }
+
+        #endregion Texto
+
+        #region Log
+
+        /// <summary>
+        /// Pasta de log da configuração; antes da configuração ser carregada usa a pasta Logs ao
+        /// lado do executável, a mesma que a configuração padrão.
+        /// </summary>
+        private static string DiretorioLog
+        {
+            get
+            {
+                if (AppInfo.Configuracao != null && !AppInfo.Configuracao.DiretorioLog.StringIsNullOrEmptyOrWhiteSpace())
+                    return AppInfo.Configuracao.DiretorioLog;
+                return Path.Combine(Application.StartupPath, "Logs");
+            }
+        }
+
+        /// <summary>
+        /// Grava uma linha com data e hora no arquivo Log.txt da pasta de log. Com append false o
+        /// arquivo é recriado.
+        /// </summary>
+        public static void Log(string mensagem, bool append)
+        {
+            GravarLog(Path.Combine(DiretorioLog, "Log.txt"), mensagem, append);
+        }
+
+        private static void GravarLog(string arquivo, string mensagem, bool append)
+        {
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(arquivo));
+                using (StreamWriter writer = new StreamWriter(arquivo, append, Encoding.UTF8))
+                    writer.WriteLine("{0:dd/MM/yyyy HH:mm:ss} - {1}", DateTime.Now, mensagem);
+            }
+            catch (Exception)
+            {
+                // Uma falha ao gravar o log não deve interromper a aplicação.
+            }
+        }
+
+        #endregion Log
+
+        #region Mensagem
+
+        /// <summary>
+        /// Janela modal com a imagem, a mensagem e um botão que devolve o resultado informado.
+        /// </summary>
+        public static DialogResult Mensagem(string titulo, string mensagem, Bitmap imagem, DialogResult resultado)
+        {
+            using (Form frm = new Form())
+            {
+                frm.Text = titulo;
+                frm.FormBorderStyle = FormBorderStyle.FixedDialog;
+                frm.StartPosition = FormStartPosition.CenterScreen;
+                frm.MaximizeBox = false;
+                frm.MinimizeBox = false;
+                frm.ShowInTaskbar = false;
+                frm.ClientSize = new Size(420, 130);
+
+                PictureBox imagemMensagem = new PictureBox { Image = imagem, Location = new Point(12, 12), Size = new Size(48, 48), SizeMode = PictureBoxSizeMode.Zoom };
+                Label texto = new Label { Name = "lblMensagem", Text = mensagem, Location = new Point(72, 12), Size = new Size(336, 76) };
+                Button botao = new Button { Text = resultado.ToString(), DialogResult = resultado, Location = new Point(333, 96), Size = new Size(75, 23) };
+
+                frm.Controls.AddRange(new Control[] { imagemMensagem, texto, botao });
+                frm.AcceptButton = botao;
+                frm.CancelButton = botao;
+                return frm.ShowDialog();
+            }
+        }
+
+        #endregion Mensagem
+    }
+}
