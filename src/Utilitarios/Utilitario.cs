@@ -1,8 +1,11 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Windows.Forms;
+using DalneBex.Enumerados;
 
 namespace DalneBex.Utilitarios
 {
@@ -90,5 +93,72 @@ namespace DalneBex.Utilitarios
         }
 
         #endregion Mensagem
+
+        #region Certificado
+
+        /// <summary>
+        /// Certificados do repositório pessoal (My) do usuário atual.
+        /// </summary>
+        public static X509Certificate2Collection CarregarCertificados()
+        {
+            X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.ReadOnly | OpenFlags.OpenExistingOnly);
+            try
+            {
+                return store.Certificates;
+            }
+            finally
+            {
+                store.Close();
+            }
+        }
+
+        /// <summary>
+        /// Lê do assunto do certificado (ex.: "CN=EMPRESA LTDA:12345678000199, S=SP, C=BR") o CNPJ,
+        /// a razão social ou a UF; devolve "ERRO" quando a informação não está no assunto.
+        /// </summary>
+        public static string ExtrairDadosCertificadoDigital(X509Certificate2 certificado, ExtrairInfoCertificado info)
+        {
+            string cn = null, uf = null;
+            foreach (string parte in certificado.Subject.Split(','))
+            {
+                string campo = parte.Trim();
+                if (campo.StartsWith("CN=", StringComparison.OrdinalIgnoreCase))
+                    cn = campo.Substring(3);
+                else if (campo.StartsWith("S=", StringComparison.OrdinalIgnoreCase))
+                    uf = campo.Substring(2);
+            }
+
+            int separador = cn == null ? -1 : cn.LastIndexOf(':');
+            string valor = null;
+            switch (info)
+            {
+                case ExtrairInfoCertificado.Cnpj:
+                    valor = separador < 0 ? null : cn.Substring(separador + 1);
+                    break;
+                case ExtrairInfoCertificado.RazaoSocial:
+                    valor = separador < 0 ? cn : cn.Substring(0, separador);
+                    break;
+                case ExtrairInfoCertificado.UF:
+                    valor = uf;
+                    break;
+            }
+            return valor.StringIsNullOrEmptyOrWhiteSpace() ? "ERRO" : valor.Trim();
+        }
+
+        #endregion Certificado
+
+        #region Data
+
+        /// <summary>
+        /// Primeiro dia da semana da data, conforme a cultura atual (domingo no Brasil).
+        /// </summary>
+        public static DateTime RetornarPrimeiroDiaSemana(DateTime data)
+        {
+            int dias = (7 + (data.DayOfWeek - CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek)) % 7;
+            return data.Date.AddDays(-dias);
+        }
+
+        #endregion Data
     }
 }
