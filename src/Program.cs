@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using DalneBex.DB;
 using DalneBex.Utilitarios;
 
 namespace DalneBex
@@ -13,6 +14,7 @@ namespace DalneBex
         static void Main()
         {
             AppInfo.Configuracao = AppConfiguracao.CarregarConfiguracao();
+            ConexaoDB.PrepararBanco();
             Application.Run(new Form1());
         }
     }

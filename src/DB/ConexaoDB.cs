@@ -1,5 +1,7 @@
 using MySql.Data.MySqlClient;
 using DalneBex.Utilitarios;
+using DalneBex.ModelosDAO;
+using DalneBex.Properties;
 
 namespace DalneBex.DB
 {
@@ -34,6 +36,30 @@ namespace DalneBex.DB
                     config.Db_servidor, config.Db_porta_mysql, config.Db_usuario, config.Db_senha,
                     config.Db_cmd_timeout, config.Db_con_timeout));
             }
+        }
+
+        /// <summary>
+        /// Preparação do início: cria o banco Db_nome e as tabelas que faltam e cadastra os
+        /// usuários padrão. Numa segunda execução nada muda.
+        /// </summary>
+        public static void PrepararBanco()
+        {
+            ConexaoDB conexaoDB = new ConexaoDB();
+            using (MySqlConnection conexao = conexaoDB.ConexaoSemBanco)
+            {
+                conexao.Open();
+                new MySqlCommand(string.Format("CREATE DATABASE IF NOT EXISTS `{0}`;", AppInfo.Configuracao.Db_nome), conexao).ExecuteNonQuery();
+            }
+            using (MySqlConnection conexao = conexaoDB.Conexao)
+            {
+                conexao.Open();
+                foreach (string script in new[] { Resources.CreateUsuario, Resources.CreateGrupoUsuario, Resources.CreateCidade,
+                                                  Resources.CreateEmpresa, Resources.CreateConfiguracao, Resources.CreateCertificado,
+                                                  Resources.CreateLogCaptcha, Resources.CreateDFeBaixado, Resources.CreateRetornoWS,
+                                                  Resources.CreateRelatorioCustomizado, Resources.CreateScriptAdaptacao })
+                    new MySqlCommand(script, conexao).ExecuteNonQuery();
+            }
+            new UsuarioDAO().CadastrarUsuarioPadrao();
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
 
@@ -90,5 +91,19 @@ namespace DalneBex.Utilitarios
         }
 
         #endregion Mensagem
+
+        #region Criptografia
+
+        /// <summary>
+        /// Hash SHA-256 do texto em hexadecimal (64 caracteres): o mesmo texto dá sempre o mesmo
+        /// resultado, assim a senha gravada é comparada com Criptografar do texto digitado.
+        /// </summary>
+        public static string Criptografar(string texto)
+        {
+            using (SHA256 sha = SHA256.Create())
+                return BitConverter.ToString(sha.ComputeHash(Encoding.UTF8.GetBytes(texto))).Replace("-", string.Empty);
+        }
+
+        #endregion Criptografia
     }
 }
