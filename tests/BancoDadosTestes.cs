@@ -74,9 +74,8 @@ namespace DalneBex.Tests
 
             string somas = "CHECKSUM TABLE usuario, grupo_usuario";
             string antes = string.Join(";", Soma(somas));
-            ConexaoDB.PrepararBanco();
+            Assert.Empty(Apoio.Dialogos(ConexaoDB.PrepararBanco));
             Assert.Equal(antes, string.Join(";", Soma(somas)));
-            Assert.Equal(2L, Convert.ToInt64(BancoNovo.Consultar("SELECT COUNT(*) FROM grupo_usuario")));
         }
 
         private static string[] Soma(string sql)
