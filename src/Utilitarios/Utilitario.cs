@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Windows.Forms;
@@ -160,5 +161,19 @@ namespace DalneBex.Utilitarios
         }
 
         #endregion Data
+
+        #region Criptografia
+
+        /// <summary>
+        /// Hash SHA-256 do texto em hexadecimal (64 caracteres): o mesmo texto dá sempre o mesmo
+        /// resultado, assim a senha gravada é comparada com Criptografar do texto digitado.
+        /// </summary>
+        public static string Criptografar(string texto)
+        {
+            using (SHA256 sha = SHA256.Create())
+                return BitConverter.ToString(sha.ComputeHash(Encoding.UTF8.GetBytes(texto))).Replace("-", string.Empty);
+        }
+
+        #endregion Criptografia
     }
 }
