@@ -114,6 +114,7 @@ namespace DalneBex.DFE
                 AplicarFiltro = aplicarFiltro;
 
                 ContarArquivosNaoOrganizados = 0;
+                ContarArquivoOrganizado = 0;
 
                 DirectoryInfo directoryRoot = new DirectoryInfo(diretorioOrigem);
 

@@ -90,5 +90,90 @@ namespace DalneBex.Utilitarios
         }
 
         #endregion Mensagem
+
+        #region Organização de XML
+
+        /// <summary>
+        /// Parte da chave de acesso de 44 dígitos (UF, AAMM, CNPJ, modelo, série, número, tipo de
+        /// emissão, código, dígito verificador). Aceita o atributo Id com o prefixo NFe/CTe/MDFe;
+        /// CHAVEACESSO devolve a chave sem prefixo. Texto sem 44 dígitos dá vazio.
+        /// </summary>
+        public static string GetInfoChaveAcesso(string chaveAcesso, Enumerados.TipoInfoDFe tipoInfo)
+        {
+            StringBuilder digitos = new StringBuilder();
+            foreach (char c in chaveAcesso ?? string.Empty)
+                if (c >= '0' && c <= '9')
+                    digitos.Append(c);
+
+            string chave = digitos.ToString();
+            if (chave.Length != 44)
+                return string.Empty;
+
+            switch (tipoInfo)
+            {
+                case Enumerados.TipoInfoDFe.UF:
+                    return chave.Substring(0, 2);
+                case Enumerados.TipoInfoDFe.AAMM:
+                    return chave.Substring(2, 4);
+                case Enumerados.TipoInfoDFe.ANO:
+                    return chave.Substring(2, 2);
+                case Enumerados.TipoInfoDFe.MES:
+                    return chave.Substring(4, 2);
+                case Enumerados.TipoInfoDFe.CNPJ:
+                    return chave.Substring(6, 14);
+                case Enumerados.TipoInfoDFe.MODELO:
+                    return chave.Substring(20, 2);
+                case Enumerados.TipoInfoDFe.SERIE:
+                    return chave.Substring(22, 3);
+                case Enumerados.TipoInfoDFe.NUMERONOTAFISCAL:
+                    return chave.Substring(25, 9);
+                case Enumerados.TipoInfoDFe.TIPOEMISSAO:
+                    return chave.Substring(34, 1);
+                case Enumerados.TipoInfoDFe.CODIGONOTAFISCAL:
+                    return chave.Substring(35, 8);
+                case Enumerados.TipoInfoDFe.DIGITOVERIFICADOR:
+                    return chave.Substring(43, 1);
+                default:
+                    return chave;
+            }
+        }
+
+        private static Form formProcesso;
+
+        /// <summary>
+        /// Janela de espera, não modal, com o título e a descrição; fica aberta até CloseProcesso.
+        /// </summary>
+        public static void ShowProcesso(string caption, string description)
+        {
+            CloseProcesso();
+
+            formProcesso = new Form
+            {
+                Text = caption,
+                FormBorderStyle = FormBorderStyle.FixedToolWindow,
+                ControlBox = false,
+                StartPosition = FormStartPosition.CenterScreen,
+                ShowInTaskbar = false,
+                TopMost = true,
+                ClientSize = new Size(260, 70)
+            };
+            formProcesso.Controls.Add(new Label { Text = description, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter });
+            formProcesso.Controls.Add(new Label { Text = caption, Dock = DockStyle.Top, Height = 26, TextAlign = ContentAlignment.MiddleCenter, Font = new Font(SystemFonts.DefaultFont, FontStyle.Bold) });
+            formProcesso.Show();
+
+            // O trabalho segue na mesma thread; processa as mensagens pendentes para a janela aparecer.
+            Application.DoEvents();
+        }
+
+        public static void CloseProcesso()
+        {
+            if (formProcesso == null)
+                return;
+
+            formProcesso.Close();
+            formProcesso = null;
+        }
+
+        #endregion Organização de XML
     }
 }
