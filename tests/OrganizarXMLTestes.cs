@@ -190,6 +190,27 @@ namespace DalneBex.Tests
         }
 
         [Fact]
+        public void ErroNoArquivoParaSeparaOArquivoEFechaAEspera()
+        {
+            foreach (string arquivo in Directory.GetFiles(origem))
+                File.Delete(arquivo);
+            // An Id without a 44-digit key makes the model lookup throw.
+            Escrever("ruim.xml", Documento("nfeProc", "nfe", "NFe", "infNFe", "3.10", "123", "dhEmi", "2019-03-15T12:00:00-03:00", "11222333000181", "EMPRESA A LTDA", null, null));
+            string raiz = Path.Combine(pasta, "destino");
+            bool ok, aberto, naMensagem;
+
+            List<string> textos = Organizar(new OrganizarXML(), raiz, Modelo, true, false, false, DateTime.MinValue, DateTime.MinValue, "", "",
+                out ok, out aberto, out naMensagem);
+
+            Assert.False(ok);
+            Assert.Empty(textos);
+            Assert.True(File.Exists(Caminho(raiz, "Não organizado", "ruim.xml")));
+            Assert.True(File.Exists(Path.Combine(origem, "ruim.xml")));
+            Assert.True(aberto);
+            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Text == Aguarde && !f.IsDisposed);
+        }
+
+        [Fact]
         public void ChaveAcessoDaCadaParte()
         {
             string id = "NFe" + ChaveNFe310;

@@ -154,6 +154,8 @@ namespace DalneBex.DFE
             }
             catch (System.Exception ex)
             {
+                Utilitario.CloseProcesso();
+
                 // The message text is checked in Portuguese and English because it depends on the
                 // OS language. Only access errors are shown to the user; every error is logged.
                 if (ex.ToString().ToUpper().Contains("ACESSO NEGADO") || ex.ToString().ToUpper().Contains("ACCESS DENIED"))

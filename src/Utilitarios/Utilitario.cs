@@ -154,7 +154,6 @@ namespace DalneBex.Utilitarios
                 ControlBox = false,
                 StartPosition = FormStartPosition.CenterScreen,
                 ShowInTaskbar = false,
-                TopMost = true,
                 ClientSize = new Size(260, 70)
             };
             formProcesso.Controls.Add(new Label { Text = description, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter });
