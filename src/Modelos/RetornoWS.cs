@@ -137,7 +137,7 @@ namespace DalneBex.Modelos
                                     VerAplic = verAplic.InnerText;
 
                                 cStat = retDistDFeInt["cStat"];
-                                if (verAplic != null)
+                                if (cStat != null)
                                     this.cStat = ObjectUtil.GetSafeInteger(cStat.InnerText);
 
                                 xMotivo = retDistDFeInt["xMotivo"];

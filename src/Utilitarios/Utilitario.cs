@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DalneBex.Enumerados;
 
@@ -259,5 +261,84 @@ namespace DalneBex.Utilitarios
         }
 
         #endregion Organização de XML
+
+        #region Distribuição de DF-e
+
+        /// <summary>
+        /// Grava uma linha com data e hora no log do CNPJ (LogDFe_CNPJ.txt na pasta de log).
+        /// </summary>
+        public static void LogDFe(string cnpj, string mensagem)
+        {
+            GravarLog(Path.Combine(DiretorioLog, string.Format("LogDFe_{0}.txt", cnpj)), mensagem, true);
+        }
+
+        /// <summary>
+        /// Chave de acesso do texto do documento: o Id de infNFe ou, na falta dele, chNFe. Vazio
+        /// quando o texto não traz nenhum dos dois.
+        /// </summary>
+        public static string RetornarChaveAcessoNotaFiscal(string xml)
+        {
+            Match chave = Regex.Match(xml ?? string.Empty, "<infNFe[^>]*\\sId=\"(NFe\\d{44})\"");
+            if (!chave.Success)
+                chave = Regex.Match(xml ?? string.Empty, "<chNFe>(\\d{44})</chNFe>");
+            return chave.Success ? chave.Groups[1].Value : string.Empty;
+        }
+
+        /// <summary>
+        /// Confere o pacote de download comprado: sem pacote ou sem download restante recusa;
+        /// senão o download consome um do restante.
+        /// </summary>
+        public static bool VerificarLimiteDownload()
+        {
+            if (AppInfo.PacoteDownload <= 0 || AppInfo.PacoteDownRestante <= 0)
+                return false;
+
+            AppInfo.PacoteDownRestante--;
+            return true;
+        }
+
+        /// <summary>
+        /// Grava o XML baixado na pasta de armazenamento de DF-e, dentro da pasta do CNPJ da
+        /// empresa, com a chave de acesso como nome. Devolve false quando não gravou.
+        /// </summary>
+        public static bool SalvarOrganizarXML(string xml, string cnpj, out string arquivoDestino)
+        {
+            arquivoDestino = string.Empty;
+            try
+            {
+                string chave = GetInfoChaveAcesso(RetornarChaveAcessoNotaFiscal(xml), TipoInfoDFe.CHAVEACESSO);
+                if (chave.StringIsNullOrEmptyOrWhiteSpace())
+                    return false;
+
+                string diretorio = Path.Combine(AppInfo.Configuracao.DirArmazenamentoDFe, cnpj);
+                Directory.CreateDirectory(diretorio);
+                arquivoDestino = Path.Combine(diretorio, chave + ".xml");
+                File.WriteAllText(arquivoDestino, xml);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Log(string.Format("Ocorreu um problema ao salvar o XML baixado. Detalhes: {0}", ex.ToString()), true);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Código IBGE da UF (ex.: SP = 35). Sigla desconhecida lança KeyNotFoundException.
+        /// </summary>
+        public static int RetornarCodigoUF(string uf)
+        {
+            return codigosUF[uf.ToUpper()];
+        }
+
+        private static readonly Dictionary<string, int> codigosUF = new Dictionary<string, int>
+        {
+            { "RO", 11 }, { "AC", 12 }, { "AM", 13 }, { "RR", 14 }, { "PA", 15 }, { "AP", 16 }, { "TO", 17 },
+            { "MA", 21 }, { "PI", 22 }, { "CE", 23 }, { "RN", 24 }, { "PB", 25 }, { "PE", 26 }, { "AL", 27 },
+            { "SE", 28 }, { "BA", 29 }, { "MG", 31 }, { "ES", 32 }, { "RJ", 33 }, { "SP", 35 }, { "PR", 41 },
+            { "SC", 42 }, { "RS", 43 }, { "MS", 50 }, { "MT", 51 }, { "GO", 52 }, { "DF", 53 }
+        };
+
+        #endregion Distribuição de DF-e
     }
 }
