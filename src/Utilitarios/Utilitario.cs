@@ -328,7 +328,7 @@ namespace DalneBex.Utilitarios
         /// </summary>
         public static int RetornarCodigoUF(string uf)
         {
-            return codigosUF[uf.ToUpper()];
+            return codigosUF[uf];
         }
 
         private static readonly Dictionary<string, int> codigosUF = new Dictionary<string, int>
