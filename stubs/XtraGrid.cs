@@ -448,7 +448,8 @@ namespace DevExpress.XtraGrid
 
         /// <summary>
         /// The DataGridView inside. Keys reach ProcessGridKey before its own handling, leaving a row
-        /// validates it, and Esc outside a cell editor drops the row's pending edit.
+        /// validates it, and Esc outside a cell editor drops the row's pending edit (or, with none, reaches
+        /// the form).
         /// </summary>
         private sealed class GridHost : DataGridView
         {
@@ -468,8 +469,9 @@ namespace DevExpress.XtraGrid
 
             protected override bool ProcessDialogKey(Keys keyData)
             {
-                if (keyData == Keys.Escape && !IsCurrentCellInEditMode && owner.CancelRowEdit())
-                    return true;
+                // Esc outside a cell editor with nothing to drop is left to the form (KeyPreview).
+                if (keyData == Keys.Escape && !IsCurrentCellInEditMode)
+                    return owner.CancelRowEdit();
                 return base.ProcessDialogKey(keyData);
             }
 

@@ -11,6 +11,17 @@ namespace DalneBex.DB
     public class ConexaoDB
     {
         /// <summary>
+        /// Servidor e porta escolhidos (Db_servidor, Db_porta_mysql); sem servidor escolhido vale a
+        /// primeira conexão cadastrada na tela de conexões.
+        /// </summary>
+        private static AppConfiguracao.Conexoes ServidorEscolhido(AppConfiguracao config)
+        {
+            if (!config.Db_servidor.StringIsNullOrEmptyOrWhiteSpace() || config.ListaConexoes.Count == 0)
+                return new AppConfiguracao.Conexoes { Servidor = config.Db_servidor, Porta = config.Db_porta_mysql };
+            return config.ListaConexoes[0];
+        }
+
+        /// <summary>
         /// Conexão (fechada) com o banco de dados Db_nome.
         /// </summary>
         public MySqlConnection Conexao
@@ -18,8 +29,9 @@ namespace DalneBex.DB
             get
             {
                 AppConfiguracao config = AppInfo.Configuracao;
+                AppConfiguracao.Conexoes servidor = ServidorEscolhido(config);
                 return new MySqlConnection(string.Format(config.StringConexaoComBancoPorta,
-                    config.Db_servidor, config.Db_porta_mysql, config.Db_usuario, config.Db_senha,
+                    servidor.Servidor, servidor.Porta, config.Db_usuario, config.Db_senha,
                     config.Db_nome, config.Db_cmd_timeout, config.Db_con_timeout));
             }
         }
@@ -32,8 +44,9 @@ namespace DalneBex.DB
             get
             {
                 AppConfiguracao config = AppInfo.Configuracao;
+                AppConfiguracao.Conexoes servidor = ServidorEscolhido(config);
                 return new MySqlConnection(string.Format(config.StringConexaoSemBancoPorta,
-                    config.Db_servidor, config.Db_porta_mysql, config.Db_usuario, config.Db_senha,
+                    servidor.Servidor, servidor.Porta, config.Db_usuario, config.Db_senha,
                     config.Db_cmd_timeout, config.Db_con_timeout));
             }
         }
