@@ -1,7 +1,5 @@
 using System;
-using System.Globalization;
 using System.Linq;
-using System.Threading;
 using DalneBex.Modelos;
 using DalneBex.ModelosDAO;
 using Xunit;
@@ -89,11 +87,7 @@ namespace DalneBex.Tests
             dfe.DfeCancelado = true;
             dfe.ValorDFe = 99.9m;
             dfe.Salvar<DFeBaixados>();
-            // ObjectUtil.ToDecimal lê o valor com a cultura do programa (pt-BR).
-            CultureInfo cultura = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
             DFeBaixados lido = dao.Selecionar<DFeBaixados>(string.Format(" chave_acesso = '{0}'", Chave));
-            Thread.CurrentThread.CurrentCulture = cultura;
             Assert.Equal(new object[] { "1234", "EMITENTE LTDA", "12345678000195", "SP", "111", "DESTINO SA", "98765432000110", "PR", "222", Data, "55", 99.9m, Data.AddDays(1), true },
                          new object[] { lido.NumeroDFe, lido.RazaoSocialEmitente, lido.CnpjEmitente, lido.UFEmitente, lido.IEEmitente, lido.RazaoSocialDestinatario,
                                         lido.CnpjDestinatario, lido.UFDestinatario, lido.IEDestinatario, lido.DataEmissao, lido.ModeloDFe, lido.ValorDFe,
