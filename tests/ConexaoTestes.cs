@@ -2,7 +2,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using DalneBex.DB;
 using DalneBex.Utilitarios;
+using MySql.Data.MySqlClient;
 using Xunit;
 
 namespace DalneBex.Tests
@@ -99,6 +101,22 @@ namespace DalneBex.Tests
 
             File.WriteAllText(arquivoConfig, "<AppConfiguracao><ListaConexoes>");
             Assert.Null(AppConfiguracao.CarregarConfiguracao());
+        }
+
+        [Fact]
+        public void SemServidorEscolhidoConectaNaPrimeiraConexaoCadastrada()
+        {
+            AppConfiguracao config = Apoio.ConfigurarBanco();
+            config.ListaConexoes.Add(new AppConfiguracao.Conexoes { Servidor = config.Db_servidor, Porta = config.Db_porta_mysql });
+            config.ListaConexoes.Add(new AppConfiguracao.Conexoes { Servidor = "servidor-inexistente", Porta = "1" });
+            config.Db_servidor = string.Empty;
+            config.Db_porta_mysql = "1";
+
+            using (MySqlConnection conexao = new ConexaoDB().ConexaoSemBanco)
+            {
+                conexao.Open();
+                Assert.Equal("localhost", conexao.DataSource);
+            }
         }
 
         [Theory]
