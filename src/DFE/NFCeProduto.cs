@@ -1,0 +1,6 @@
+namespace DalneBex.DFE
+{
+    public class NFCeProduto
+    {
+    }
+}
