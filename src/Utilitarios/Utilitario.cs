@@ -98,7 +98,8 @@ namespace DalneBex.Utilitarios
         #region Certificado
 
         /// <summary>
-        /// Certificados do repositório pessoal (My) do usuário atual.
+        /// Certificados do repositório pessoal (My) do usuário atual, copiados antes de fechar o
+        /// repositório (no Mono o Close esvazia a coleção que Certificates devolveu).
         /// </summary>
         public static X509Certificate2Collection CarregarCertificados()
         {
@@ -106,7 +107,7 @@ namespace DalneBex.Utilitarios
             store.Open(OpenFlags.ReadOnly | OpenFlags.OpenExistingOnly);
             try
             {
-                return store.Certificates;
+                return new X509Certificate2Collection(store.Certificates);
             }
             finally
             {
