@@ -24,16 +24,12 @@ namespace DevExpress.XtraEditors.Controls
 
     public enum BorderStyles
     {
-        Default,
         NoBorder
     }
 
     public enum ExceptionMode
     {
-        NoAction,
-        DisplayError,
-        ThrowException,
-        Ignore
+        NoAction
     }
 
     /// <summary>
@@ -56,45 +52,13 @@ namespace DevExpress.XtraEditors.Controls
         }
     }
 
-    /// <summary>Items of a combo box; every change is passed on to the editor showing them.</summary>
+    /// <summary>Items of a combo box.</summary>
     public class ComboBoxItemCollection : Collection<object>
     {
-        private readonly Action changed;
-
-        internal ComboBoxItemCollection(Action changed)
-        {
-            this.changed = changed;
-        }
-
         public void AddRange(object[] items)
         {
             foreach (object item in items)
                 Items.Add(item);
-            changed();
-        }
-
-        protected override void InsertItem(int index, object item)
-        {
-            base.InsertItem(index, item);
-            changed();
-        }
-
-        protected override void SetItem(int index, object item)
-        {
-            base.SetItem(index, item);
-            changed();
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            base.RemoveItem(index);
-            changed();
-        }
-
-        protected override void ClearItems()
-        {
-            base.ClearItems();
-            changed();
         }
     }
 }
@@ -103,7 +67,6 @@ namespace DevExpress.XtraEditors.Mask
 {
     public enum MaskType
     {
-        None,
         DateTimeAdvancingCaret,
         RegEx
     }
@@ -140,11 +103,9 @@ namespace DevExpress.XtraEditors.Mask
                 MaskProperties mask = settings();
                 if (mask == null || char.IsControl(e.KeyChar))
                     return;
-                char typed = box is TextBox tb && tb.CharacterCasing == CharacterCasing.Upper ? char.ToUpper(e.KeyChar)
-                    : box is TextBox tl && tl.CharacterCasing == CharacterCasing.Lower ? char.ToLower(e.KeyChar) : e.KeyChar;
                 int start = Math.Min(box.SelectionStart, box.Text.Length);
                 int length = Math.Min(box.SelectionLength, box.Text.Length - start);
-                string result = box.Text.Remove(start, length).Insert(start, typed.ToString());
+                string result = box.Text.Remove(start, length).Insert(start, e.KeyChar.ToString());
                 if (!mask.Accepts(result))
                     e.Handled = true;
             };
@@ -156,69 +117,42 @@ namespace DevExpress.XtraEditors.Repository
 {
     /// <summary>
     /// Settings of an editor, shared by a standalone editor (its Properties) or by a grid column
-    /// (its ColumnEdit). Editors showing it re-apply the settings when they change.
+    /// (its ColumnEdit). A standalone editor applies the settings when they are complete (EndInit).
     /// </summary>
     public class RepositoryItem : Component, ISupportInitialize
     {
-        private int initCount;
-
         internal event EventHandler Changed;
-
-        public RepositoryItem()
-        {
-            Appearance = new AppearanceObject();
-            Appearance.Changed += (sender, e) => OnChanged();
-        }
 
         public string Name { get; set; } = "";
 
-        public AppearanceObject Appearance { get; }
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
 
         public void BeginInit()
         {
-            initCount++;
         }
 
         public void EndInit()
         {
-            if (initCount > 0 && --initCount == 0)
-                OnChanged();
-        }
-
-        protected void OnChanged()
-        {
-            if (initCount == 0)
-                Changed?.Invoke(this, EventArgs.Empty);
+            Changed?.Invoke(this, EventArgs.Empty);
         }
     }
 
     public class RepositoryItemTextEdit : RepositoryItem
     {
-        private CharacterCasing characterCasing;
-        private int maxLength;
-
         public bool AutoHeight { get; set; } = true;
 
-        public CharacterCasing CharacterCasing
-        {
-            get { return characterCasing; }
-            set { characterCasing = value; OnChanged(); }
-        }
+        public CharacterCasing CharacterCasing { get; set; }
 
         /// <summary>Largest number of characters the user may type; 0 means no limit.</summary>
-        public int MaxLength
-        {
-            get { return maxLength; }
-            set { maxLength = value; OnChanged(); }
-        }
+        public int MaxLength { get; set; }
 
         public MaskProperties Mask { get; } = new MaskProperties();
 
         /// <summary>Applies casing and length to a text box that edits with these settings.</summary>
         internal void ApplyTo(TextBox box)
         {
-            box.CharacterCasing = characterCasing;
-            box.MaxLength = maxLength > 0 ? maxLength : 32767;
+            box.CharacterCasing = CharacterCasing;
+            box.MaxLength = MaxLength > 0 ? MaxLength : 32767;
         }
     }
 
@@ -229,30 +163,15 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemComboBox : RepositoryItemButtonEdit
     {
-        private TextEditStyles textEditStyle;
-
-        public RepositoryItemComboBox()
-        {
-            Items = new ComboBoxItemCollection(OnChanged);
-        }
-
-        public ComboBoxItemCollection Items { get; }
+        public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
 
         /// <summary>DisableTextEditor turns the editor into a drop-down list the user cannot type in.</summary>
-        public TextEditStyles TextEditStyle
-        {
-            get { return textEditStyle; }
-            set { textEditStyle = value; OnChanged(); }
-        }
-    }
-
-    public class RepositoryItemTimeEdit : RepositoryItemButtonEdit
-    {
+        public TextEditStyles TextEditStyle { get; set; }
     }
 
     public class RepositoryItemDateEdit : RepositoryItemButtonEdit
     {
-        public RepositoryItemTimeEdit CalendarTimeProperties { get; } = new RepositoryItemTimeEdit();
+        public RepositoryItemButtonEdit CalendarTimeProperties { get; } = new RepositoryItemButtonEdit();
 
         public bool NullValuePromptShowForEmptyValue { get; set; }
     }

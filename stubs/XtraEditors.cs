@@ -10,21 +10,14 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.Mask;
 using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraEditors
 {
-    /// <summary>A form whose Appearance (back colour, font) is applied to the form itself.</summary>
+    /// <summary>A form with an Appearance, which is only kept.</summary>
     public class XtraForm : Form
     {
-        public XtraForm()
-        {
-            Appearance = new AppearanceObject();
-            Appearance.Changed += (sender, e) => Appearance.ApplyTo(this);
-        }
-
-        public AppearanceObject Appearance { get; }
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
     }
 
     public class LabelControl : Label
@@ -166,9 +159,6 @@ namespace DevExpress.XtraEditors
         {
             properties = CreateProperties();
             properties.Changed += (sender, e) => ApplyProperties();
-            if (editor is TextBoxBase box)
-                MaskProperties.Attach(box, () => properties.Mask);
-            editor.TextChanged += (sender, e) => OnTextChanged(e);
         }
 
         public RepositoryItemTextEdit Properties
@@ -200,8 +190,6 @@ namespace DevExpress.XtraEditors
         {
             if (Editor is TextBoxBase box)
                 box.Select(start, length);
-            else if (Editor is ComboBox combo)
-                combo.Select(start, length);
         }
 
         internal virtual RepositoryItemTextEdit CreateProperties()
@@ -211,37 +199,16 @@ namespace DevExpress.XtraEditors
 
         internal virtual void ApplyProperties()
         {
-            if (Editor is TextBox box)
-                properties.ApplyTo(box);
         }
     }
 
-    /// <summary>
-    /// A combo box. With TextEditStyle DisableTextEditor it is a drop-down list. EditValue is kept
-    /// even before the items exist and selects the matching item once they do.
-    /// </summary>
+    /// <summary>A combo box. With TextEditStyle DisableTextEditor it is a drop-down list.</summary>
     public class ComboBoxEdit : TextEdit
     {
-        private object editValue;
-        private bool syncing;
-
         public ComboBoxEdit()
             : base(new ComboBox())
         {
-            Combo.SelectedIndexChanged += (sender, e) =>
-            {
-                if (syncing)
-                    return;
-                if (Combo.SelectedIndex >= 0)
-                    editValue = Combo.SelectedItem;
-                SelectedIndexChanged?.Invoke(this, e);
-            };
-            Combo.TextChanged += (sender, e) =>
-            {
-                if (!syncing && Combo.SelectedIndex < 0 && Combo.DropDownStyle != ComboBoxStyle.DropDownList)
-                    editValue = Combo.Text;
-            };
-            Combo.DrawItem += DrawItem;
+            Combo.SelectedIndexChanged += (sender, e) => SelectedIndexChanged?.Invoke(this, e);
         }
 
         public event EventHandler SelectedIndexChanged;
@@ -257,32 +224,9 @@ namespace DevExpress.XtraEditors
             set { Combo.SelectedIndex = value; }
         }
 
-        public override object EditValue
-        {
-            get { return editValue; }
-            set
-            {
-                int index = IndexOf(value);
-                Combo.SelectedIndex = index;
-                if (index < 0 && Combo.DropDownStyle != ComboBoxStyle.DropDownList)
-                    Combo.Text = value == null ? "" : value.ToString();
-                editValue = value;
-            }
-        }
-
         private ComboBox Combo
         {
             get { return (ComboBox)Editor; }
-        }
-
-        private int IndexOf(object value)
-        {
-            for (int i = 0; value != null && i < Combo.Items.Count; i++)
-            {
-                if (Equals(Combo.Items[i], value))
-                    return i;
-            }
-            return -1;
         }
 
         internal override RepositoryItemTextEdit CreateProperties()
@@ -293,37 +237,11 @@ namespace DevExpress.XtraEditors
         internal override void ApplyProperties()
         {
             RepositoryItemComboBox p = Properties;
-            syncing = true;
-            try
-            {
-                Combo.DropDownStyle = p.TextEditStyle == TextEditStyles.DisableTextEditor
-                    ? ComboBoxStyle.DropDownList : ComboBoxStyle.DropDown;
-                Combo.Items.Clear();
-                foreach (object item in p.Items)
-                    Combo.Items.Add(item);
-                bool centered = p.Appearance.Options.UseTextOptions && p.Appearance.TextOptions.HAlignment == HorzAlignment.Center;
-                Combo.DrawMode = centered ? DrawMode.OwnerDrawFixed : DrawMode.Normal;
-                int index = IndexOf(editValue);
-                Combo.SelectedIndex = index;
-                if (index < 0 && editValue != null && Combo.DropDownStyle != ComboBoxStyle.DropDownList)
-                    Combo.Text = editValue.ToString();
-            }
-            finally
-            {
-                syncing = false;
-            }
-        }
-
-        // Draws the items centred, as Properties.Appearance.TextOptions asks.
-        private void DrawItem(object sender, DrawItemEventArgs e)
-        {
-            e.DrawBackground();
-            if (e.Index >= 0)
-            {
-                TextRenderer.DrawText(e.Graphics, Combo.GetItemText(Combo.Items[e.Index]), e.Font, e.Bounds, e.ForeColor,
-                    TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine);
-            }
-            e.DrawFocusRectangle();
+            Combo.DropDownStyle = p.TextEditStyle == TextEditStyles.DisableTextEditor
+                ? ComboBoxStyle.DropDownList : ComboBoxStyle.DropDown;
+            Combo.Items.Clear();
+            foreach (object item in p.Items)
+                Combo.Items.Add(item);
         }
     }
 
@@ -374,8 +292,6 @@ namespace DevExpress.XtraEditors
                     SetValue(null);
                 else if (value is DateTime date)
                     SetValue(date);
-                else
-                    Text = value.ToString();
             }
         }
 
@@ -477,39 +393,12 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    /// <summary>A group box with a caption bar showing CaptionImage followed by the caption text.</summary>
-    public class GroupControl : Panel, ISupportInitialize
+    /// <summary>A group box showing the caption; Appearance and CaptionImage are only kept.</summary>
+    public class GroupControl : GroupBox, ISupportInitialize
     {
-        private Image captionImage;
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
 
-        public GroupControl()
-        {
-            DoubleBuffered = true;
-            ResizeRedraw = true;
-            Appearance = new AppearanceObject();
-            Appearance.Changed += (sender, e) => Appearance.ApplyTo(this);
-            UpdatePadding();
-        }
-
-        public AppearanceObject Appearance { get; }
-
-        public Image CaptionImage
-        {
-            get { return captionImage; }
-            set { captionImage = value; UpdatePadding(); Invalidate(); }
-        }
-
-        [Browsable(true)]
-        public override string Text
-        {
-            get { return base.Text; }
-            set { base.Text = value; Invalidate(); }
-        }
-
-        private int CaptionHeight
-        {
-            get { return Math.Max(Font.Height, captionImage == null ? 0 : captionImage.Height) + 6; }
-        }
+        public Image CaptionImage { get; set; }
 
         public void BeginInit()
         {
@@ -517,34 +406,6 @@ namespace DevExpress.XtraEditors
 
         public void EndInit()
         {
-        }
-
-        private void UpdatePadding()
-        {
-            Padding = new Padding(2, CaptionHeight + 1, 2, 2);
-        }
-
-        protected override void OnFontChanged(EventArgs e)
-        {
-            base.OnFontChanged(e);
-            UpdatePadding();
-        }
-
-        protected override void OnPaint(PaintEventArgs e)
-        {
-            base.OnPaint(e);
-            int height = CaptionHeight;
-            e.Graphics.FillRectangle(SystemBrushes.Control, 0, 0, Width, height);
-            e.Graphics.DrawRectangle(SystemPens.ControlDark, 0, 0, Width - 1, Height - 1);
-            e.Graphics.DrawLine(SystemPens.ControlDark, 0, height, Width, height);
-            int x = 5;
-            if (captionImage != null)
-            {
-                e.Graphics.DrawImage(captionImage, x, (height - captionImage.Height) / 2, captionImage.Width, captionImage.Height);
-                x += captionImage.Width + 4;
-            }
-            TextRenderer.DrawText(e.Graphics, Text, Font, new Rectangle(x, 0, Math.Max(0, Width - x - 4), height), ForeColor,
-                TextFormatFlags.VerticalCenter | TextFormatFlags.Left | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis);
         }
     }
 
@@ -610,9 +471,7 @@ namespace DevExpress.XtraEditors
                 }
 
                 AcceptButton = created[0];
-                CancelButton = created.Find(b => b.DialogResult == DialogResult.Cancel)
-                    ?? created.Find(b => b.DialogResult == DialogResult.No)
-                    ?? (created.Count == 1 ? created[0] : null);
+                CancelButton = created.Find(b => b.DialogResult == DialogResult.No);
             }
 
             private static Icon IconOf(MessageBoxIcon icon)
@@ -620,9 +479,6 @@ namespace DevExpress.XtraEditors
                 switch (icon)
                 {
                     case MessageBoxIcon.Question: return SystemIcons.Question;
-                    case MessageBoxIcon.Error: return SystemIcons.Error;
-                    case MessageBoxIcon.Warning: return SystemIcons.Warning;
-                    case MessageBoxIcon.Information: return SystemIcons.Information;
                     default: return null;
                 }
             }
@@ -631,11 +487,7 @@ namespace DevExpress.XtraEditors
             {
                 switch (buttons)
                 {
-                    case MessageBoxButtons.OKCancel: return new[] { DialogResult.OK, DialogResult.Cancel };
                     case MessageBoxButtons.YesNo: return new[] { DialogResult.Yes, DialogResult.No };
-                    case MessageBoxButtons.YesNoCancel: return new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel };
-                    case MessageBoxButtons.RetryCancel: return new[] { DialogResult.Retry, DialogResult.Cancel };
-                    case MessageBoxButtons.AbortRetryIgnore: return new[] { DialogResult.Abort, DialogResult.Retry, DialogResult.Ignore };
                     default: return new[] { DialogResult.OK };
                 }
             }

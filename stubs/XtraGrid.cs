@@ -8,7 +8,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Mask;
 using DevExpress.XtraEditors.Repository;
@@ -19,22 +18,18 @@ using DevExpress.XtraGrid.Views.Grid;
 namespace DevExpress.XtraGrid
 {
     /// <summary>
-    /// Grid that shows the rows of DataSource (or of its DataMember property read from the current
-    /// item of DataSource) in a DataGridView docked inside it (its Controls), with the columns of
-    /// MainView. A BindingSource DataSource is followed: when its data source or list changes, the
-    /// grid shows the new list. Cells edit the list's objects themselves, and typing in the last,
-    /// empty row adds a new object to the list.
+    /// Grid that shows the list in the DataMember property of the current item of its BindingSource
+    /// DataSource, in a DataGridView docked inside it (its Controls), with the columns of MainView.
+    /// When the BindingSource gets a new data source, the grid shows the new list. Cells edit the
+    /// list's objects themselves, and typing in the last, empty row adds a new object to the list.
     /// </summary>
     public class GridControl : Control, ISupportInitialize
     {
         private readonly GridHost grid;
         private readonly Label captionLabel;
         private object dataSource;
-        private string dataMember = "";
         private IList list;
         private PropertyDescriptorCollection itemProperties;
-        private BaseView mainView;
-        private int initCount;
         private int editedRow = -1;
         private Dictionary<PropertyDescriptor, object> originalValues;
         private object pendingNew;
@@ -72,45 +67,21 @@ namespace DevExpress.XtraGrid
             get { return dataSource; }
             set
             {
-                if (dataSource is BindingSource old)
-                {
-                    old.DataSourceChanged -= OnSourceChanged;
-                    old.DataMemberChanged -= OnSourceChanged;
-                    old.CurrentChanged -= OnSourceChanged;
-                    old.ListChanged -= OnSourceChanged;
-                }
                 dataSource = value;
                 if (value is BindingSource source)
-                {
                     source.DataSourceChanged += OnSourceChanged;
-                    source.DataMemberChanged += OnSourceChanged;
-                    source.CurrentChanged += OnSourceChanged;
-                    source.ListChanged += OnSourceChanged;
-                }
-                Rebind(true);
+                Rebind();
             }
         }
 
-        public string DataMember
-        {
-            get { return dataMember; }
-            set { dataMember = value ?? ""; Rebind(true); }
-        }
+        public string DataMember { get; set; } = "";
 
-        public BaseView MainView
-        {
-            get { return mainView; }
-            set
-            {
-                mainView = value;
-                SyncColumns();
-            }
-        }
+        public BaseView MainView { get; set; }
 
         /// <summary>The view with focus: always the main view.</summary>
         public BaseView FocusedView
         {
-            get { return mainView; }
+            get { return MainView; }
         }
 
         public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
@@ -120,26 +91,22 @@ namespace DevExpress.XtraGrid
         /// <summary>Reads the list again from DataSource/DataMember and shows its current contents.</summary>
         public void RefreshDataSource()
         {
-            Rebind(true);
+            Rebind();
         }
 
         public void BeginInit()
         {
-            initCount++;
         }
 
         public void EndInit()
         {
-            if (initCount > 0 && --initCount == 0)
-            {
-                SyncColumns();
-                Rebind(true);
-            }
+            SyncColumns();
+            Rebind();
         }
 
         private GridView View
         {
-            get { return mainView as GridView; }
+            get { return MainView as GridView; }
         }
 
         private bool ShowsNewItemRow
@@ -169,23 +136,14 @@ namespace DevExpress.XtraGrid
 
         private void OnSourceChanged(object sender, EventArgs e)
         {
-            Rebind(false);
+            Rebind();
         }
 
-        // The list to show: DataSource itself, or its DataMember property read from its current item.
+        // The list to show: the DataMember property read from the current item of DataSource.
         private IList ResolveList()
         {
-            object source = dataSource is IListSource listSource && !(dataSource is BindingSource) ? listSource.GetList() : dataSource;
-            if (source == null || dataMember.Length == 0)
-                return source as IList;
-            object item;
-            if (source is BindingSource bindingSource)
-                item = bindingSource.Count > 0 && bindingSource.Position >= 0 ? bindingSource.Current : null;
-            else if (source is IList items)
-                item = items.Count > 0 ? items[0] : null;
-            else
-                item = source;
-            PropertyDescriptor property = item == null ? null : TypeDescriptor.GetProperties(item)[dataMember];
+            object item = dataSource is BindingSource bindingSource && bindingSource.Count > 0 && bindingSource.Position >= 0 ? bindingSource.Current : null;
+            PropertyDescriptor property = item == null ? null : TypeDescriptor.GetProperties(item)[DataMember];
             return property == null ? null : property.GetValue(item) as IList;
         }
 
@@ -195,21 +153,12 @@ namespace DevExpress.XtraGrid
             return type == null || type == typeof(object) || type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null ? null : type;
         }
 
-        // Shows the resolved list. Without force nothing changes while it is still the same list,
-        // so the focused row and a pending edit stay.
-        private void Rebind(bool force)
+        // Shows the resolved list, dropping a pending edit.
+        private void Rebind()
         {
-            if (initCount > 0)
-                return;
-            IList resolved = ResolveList();
-            if (!force && ReferenceEquals(resolved, list))
-            {
-                grid.Invalidate();
-                return;
-            }
             if (grid.IsCurrentCellInEditMode)
                 grid.CancelEdit();
-            list = resolved;
+            list = ResolveList();
             itemProperties = list == null ? null : ListBindingHelper.GetListItemProperties(list);
             editedRow = -1;
             originalValues = null;
@@ -263,47 +212,25 @@ namespace DevExpress.XtraGrid
                 originalValues[property] = property.GetValue(item);
             if (value == DBNull.Value)
                 value = null;
-            if (value != null && !property.PropertyType.IsInstanceOfType(value))
-            {
-                try
-                {
-                    value = property.Converter.ConvertFrom(null, System.Globalization.CultureInfo.CurrentCulture, value);
-                }
-                catch (Exception)
-                {
-                    return; // text that the property's type cannot take leaves the value as it was
-                }
-            }
             property.SetValue(item, value);
         }
 
         /// <summary>Builds the DataGridView columns from the visible columns of the main view.</summary>
-        internal void SyncColumns()
+        private void SyncColumns()
         {
             GridView view = View;
-            if (initCount > 0 || (view != null && view.Initializing))
-                return;
-            captionLabel.Visible = view != null && view.OptionsView.ShowViewCaption;
-            captionLabel.Text = view == null ? "" : view.ViewCaption;
-            if (grid.IsCurrentCellInEditMode)
-                grid.CancelEdit();
-            grid.RowCount = 0;
-            grid.Columns.Clear();
-            if (view != null)
+            captionLabel.Visible = view.OptionsView.ShowViewCaption;
+            captionLabel.Text = view.ViewCaption;
+            foreach (GridColumn column in view.Columns.Where(c => c.Visible))
             {
-                foreach (GridColumn column in view.Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex < 0 ? int.MaxValue : c.VisibleIndex))
+                DataGridViewTextBoxColumn shown = new DataGridViewTextBoxColumn
                 {
-                    DataGridViewTextBoxColumn shown = new DataGridViewTextBoxColumn
-                    {
-                        Name = string.IsNullOrEmpty(column.Name) ? column.FieldName : column.Name,
-                        HeaderText = string.IsNullOrEmpty(column.Caption) ? column.FieldName : column.Caption,
-                        SortMode = DataGridViewColumnSortMode.NotSortable,
-                        Tag = column
-                    };
-                    if (column.ColumnEdit is RepositoryItemTextEdit edit && edit.MaxLength > 0)
-                        shown.MaxInputLength = edit.MaxLength;
-                    grid.Columns.Add(shown);
-                }
+                    Name = column.Name,
+                    HeaderText = column.Caption,
+                    SortMode = DataGridViewColumnSortMode.NotSortable,
+                    Tag = column
+                };
+                grid.Columns.Add(shown);
             }
             UpdateRowCount();
         }
@@ -322,14 +249,7 @@ namespace DevExpress.XtraGrid
                 return;
             RepositoryItemTextEdit edit = CurrentColumnEdit();
             if (edit != null)
-            {
                 edit.ApplyTo(box);
-            }
-            else
-            {
-                box.CharacterCasing = CharacterCasing.Normal;
-                box.MaxLength = 32767;
-            }
             if (!ReferenceEquals(box, maskedEditor))
             {
                 maskedEditor = box;
@@ -355,7 +275,7 @@ namespace DevExpress.XtraGrid
             validating = true;
             try
             {
-                if (!view.ValidateRowCore(row))
+                if (!view.ValidateRowCore())
                     return false;
             }
             finally
@@ -487,9 +407,6 @@ namespace DevExpress.XtraGrid
                             BeginInvoke((MethodInvoker)(() => { if (CurrentCell != null) CurrentCell.Selected = true; }));
                         return false;
                     }
-                    // Dropping a row being added (ExceptionMode.Ignore) can remove the target row.
-                    if (rowIndex >= RowCount)
-                        return false;
                 }
                 return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
             }
@@ -508,82 +425,28 @@ namespace DevExpress.XtraGrid
 
 namespace DevExpress.XtraGrid.Columns
 {
-    /// <summary>A column of a GridView: shown when Visible, in VisibleIndex order, headed by Caption.</summary>
+    /// <summary>A column of a GridView: shown when Visible, headed by Caption.</summary>
     public class GridColumn : Component
     {
-        private string caption = "";
-        private RepositoryItem columnEdit;
-        private string fieldName = "";
-        private bool visible;
-        private int visibleIndex = -1;
+        public string Caption { get; set; } = "";
 
-        internal GridView View { get; set; }
+        public RepositoryItem ColumnEdit { get; set; }
 
-        public string Caption
-        {
-            get { return caption; }
-            set { caption = value ?? ""; OnChanged(); }
-        }
-
-        public RepositoryItem ColumnEdit
-        {
-            get { return columnEdit; }
-            set { columnEdit = value; OnChanged(); }
-        }
-
-        public string FieldName
-        {
-            get { return fieldName; }
-            set { fieldName = value ?? ""; OnChanged(); }
-        }
+        public string FieldName { get; set; } = "";
 
         public string Name { get; set; } = "";
 
-        public bool Visible
-        {
-            get { return visible; }
-            set { visible = value; OnChanged(); }
-        }
+        public bool Visible { get; set; }
 
-        public int VisibleIndex
-        {
-            get { return visibleIndex; }
-            set { visibleIndex = value; OnChanged(); }
-        }
-
-        private void OnChanged()
-        {
-            View?.OnChanged();
-        }
+        public int VisibleIndex { get; set; } = -1;
     }
 
     public class GridColumnCollection : Collection<GridColumn>
     {
-        private readonly GridView view;
-
-        internal GridColumnCollection(GridView view)
-        {
-            this.view = view;
-        }
-
         public void AddRange(GridColumn[] columns)
         {
             foreach (GridColumn column in columns)
                 Add(column);
-        }
-
-        protected override void InsertItem(int index, GridColumn item)
-        {
-            base.InsertItem(index, item);
-            item.View = view;
-            view.OnChanged();
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            this[index].View = null;
-            base.RemoveItem(index);
-            view.OnChanged();
         }
     }
 }
@@ -596,13 +459,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public class ValidateRowEventArgs : EventArgs
     {
-        public ValidateRowEventArgs(object row)
-        {
-            Row = row;
-        }
-
-        public object Row { get; }
-
         public bool Valid { get; set; } = true;
 
         public string ErrorText { get; set; } = "";
@@ -610,63 +466,31 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public class InvalidRowExceptionEventArgs : EventArgs
     {
-        public InvalidRowExceptionEventArgs(object row, string errorText)
+        public InvalidRowExceptionEventArgs(string errorText)
         {
-            Row = row;
-            ErrorText = errorText ?? "";
-            Exception = new Exception(ErrorText);
+            Exception = new Exception(errorText ?? "");
         }
-
-        public object Row { get; }
-
-        public string ErrorText { get; set; }
 
         public Exception Exception { get; }
 
-        public ExceptionMode ExceptionMode { get; set; } = ExceptionMode.DisplayError;
+        public ExceptionMode ExceptionMode { get; set; }
     }
 
     /// <summary>Base of the grid's views: which grid shows it, name and caption.</summary>
     public abstract class BaseView : Component, ISupportInitialize
     {
-        private GridControl gridControl;
-        private string viewCaption = "";
-        private int initCount;
-
-        public GridControl GridControl
-        {
-            get { return gridControl; }
-            set { gridControl = value; OnChanged(); }
-        }
+        public GridControl GridControl { get; set; }
 
         public string Name { get; set; } = "";
 
-        public string ViewCaption
-        {
-            get { return viewCaption; }
-            set { viewCaption = value ?? ""; OnChanged(); }
-        }
-
-        internal bool Initializing
-        {
-            get { return initCount > 0; }
-        }
+        public string ViewCaption { get; set; } = "";
 
         public void BeginInit()
         {
-            initCount++;
         }
 
         public void EndInit()
         {
-            if (initCount > 0 && --initCount == 0)
-                OnChanged();
-        }
-
-        internal void OnChanged()
-        {
-            if (!Initializing && gridControl != null)
-                gridControl.SyncColumns();
         }
     }
 }
@@ -675,10 +499,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 {
     public enum GridEditingMode
     {
-        Default,
         EditFormInplaceHideCurrentRow
     }
-
     public enum NewItemRowPosition
     {
         None,
@@ -731,55 +553,28 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     public class GridOptionsView
     {
-        private readonly Action changed;
-        private NewItemRowPosition newItemRowPosition;
-        private bool showViewCaption;
-
-        internal GridOptionsView(Action changed)
-        {
-            this.changed = changed;
-        }
-
         /// <summary>None (the default) hides the row for new items; Top shows it, below the last row.</summary>
-        public NewItemRowPosition NewItemRowPosition
-        {
-            get { return newItemRowPosition; }
-            set { newItemRowPosition = value; changed(); }
-        }
+        public NewItemRowPosition NewItemRowPosition { get; set; }
 
         /// <summary>Kept only: there is no group panel.</summary>
         public bool ShowGroupPanel { get; set; } = true;
 
         /// <summary>Shows ViewCaption above the grid.</summary>
-        public bool ShowViewCaption
-        {
-            get { return showViewCaption; }
-            set { showViewCaption = value; changed(); }
-        }
+        public bool ShowViewCaption { get; set; }
     }
 
     /// <summary>
     /// Grid view: its columns and options, the focused row, and row validation. Leaving an edited
     /// or added row (or closing the form with one) raises ValidateRow; when that says invalid,
-    /// InvalidRowException follows and, by ExceptionMode, the row stays focused with its edit
-    /// (NoAction), the same after a message box (DisplayError), the exception is thrown
-    /// (ThrowException) or the edit is dropped (Ignore).
+    /// InvalidRowException follows and the row stays focused with its edit.
     /// </summary>
     public class GridView : BaseView
     {
-        private object validatingRow;
-
-        public GridView()
-        {
-            Columns = new GridColumnCollection(this);
-            OptionsView = new GridOptionsView(OnChanged);
-        }
-
         public event ValidateRowEventHandler ValidateRow;
 
         public event InvalidRowExceptionEventHandler InvalidRowException;
 
-        public GridColumnCollection Columns { get; }
+        public GridColumnCollection Columns { get; } = new GridColumnCollection();
 
         public string NewItemRowText { get; set; } = "";
 
@@ -791,46 +586,23 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public GridOptionsLayout OptionsLayout { get; } = new GridOptionsLayout();
 
-        public GridOptionsView OptionsView { get; }
+        public GridOptionsView OptionsView { get; } = new GridOptionsView();
 
-        /// <summary>The data object of the focused row (the row being validated during ValidateRow), or null.</summary>
+        /// <summary>The data object of the focused row, or null.</summary>
         public object GetFocusedRow()
         {
-            if (validatingRow != null)
-                return validatingRow;
             return GridControl == null ? null : GridControl.FocusedRowObject;
         }
 
         /// <summary>Runs ValidateRow and, if invalid, InvalidRowException; true lets the row be left.</summary>
-        internal bool ValidateRowCore(object row)
+        internal bool ValidateRowCore()
         {
-            ValidateRowEventArgs args = new ValidateRowEventArgs(row);
-            validatingRow = row;
-            try
-            {
-                ValidateRow?.Invoke(this, args);
-            }
-            finally
-            {
-                validatingRow = null;
-            }
+            ValidateRowEventArgs args = new ValidateRowEventArgs();
+            ValidateRow?.Invoke(this, args);
             if (args.Valid)
                 return true;
-            InvalidRowExceptionEventArgs invalid = new InvalidRowExceptionEventArgs(row, args.ErrorText);
-            InvalidRowException?.Invoke(this, invalid);
-            switch (invalid.ExceptionMode)
-            {
-                case ExceptionMode.DisplayError:
-                    XtraMessageBox.Show(invalid.ErrorText, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    return false;
-                case ExceptionMode.ThrowException:
-                    throw invalid.Exception;
-                case ExceptionMode.Ignore:
-                    GridControl?.CancelRowEdit();
-                    return true;
-                default:
-                    return false;
-            }
+            InvalidRowException?.Invoke(this, new InvalidRowExceptionEventArgs(args.ErrorText));
+            return false;
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the DevExpress WinForms controls, written for this project: only the members the
 // program uses. The wait form and its progress panel.
 using System;
-using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
@@ -15,7 +14,6 @@ namespace DevExpress.XtraWaitForm
     {
         public virtual void SetCaption(string caption)
         {
-            Text = caption;
         }
 
         public virtual void SetDescription(string description)
@@ -27,38 +25,18 @@ namespace DevExpress.XtraWaitForm
         }
     }
 
-    /// <summary>Panel that shows a caption and, below it, a description.</summary>
+    /// <summary>Panel with a caption and, below it, a description. The values are only kept.</summary>
     public class ProgressPanel : Control
     {
-        private string caption = "";
-        private string description = "";
-
-        public ProgressPanel()
-        {
-            DoubleBuffered = true;
-            ResizeRedraw = true;
-            Appearance.Changed += (sender, e) => { Appearance.ApplyTo(this); Invalidate(); };
-            AppearanceCaption.Changed += (sender, e) => Invalidate();
-            AppearanceDescription.Changed += (sender, e) => Invalidate();
-        }
-
         public AppearanceObject Appearance { get; } = new AppearanceObject();
 
         public AppearanceObject AppearanceCaption { get; } = new AppearanceObject();
 
         public AppearanceObject AppearanceDescription { get; } = new AppearanceObject();
 
-        public string Caption
-        {
-            get { return caption; }
-            set { caption = value ?? ""; Invalidate(); }
-        }
+        public string Caption { get; set; } = "";
 
-        public string Description
-        {
-            get { return description; }
-            set { description = value ?? ""; Invalidate(); }
-        }
+        public string Description { get; set; } = "";
 
         public BorderStyles BorderStyle { get; set; }
 
@@ -67,20 +45,5 @@ namespace DevExpress.XtraWaitForm
         public int TextHorzOffset { get; set; }
 
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
-
-        protected override void OnPaint(PaintEventArgs e)
-        {
-            base.OnPaint(e);
-            if (BorderStyle != BorderStyles.NoBorder)
-                e.Graphics.DrawRectangle(SystemPens.ControlDark, 0, 0, Width - 1, Height - 1);
-            Font captionFont = AppearanceCaption.GetFont(Font);
-            Font descriptionFont = AppearanceDescription.GetFont(Font);
-            int x = ImageHorzOffset + TextHorzOffset;
-            int height = captionFont.Height + descriptionFont.Height + 4;
-            int y = (Height - height) / 2;
-            TextFormatFlags flags = TextFormatFlags.Left | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis;
-            TextRenderer.DrawText(e.Graphics, caption, captionFont, new Rectangle(x, y, Math.Max(0, Width - x), captionFont.Height), ForeColor, flags);
-            TextRenderer.DrawText(e.Graphics, description, descriptionFont, new Rectangle(x, y + captionFont.Height + 4, Math.Max(0, Width - x), descriptionFont.Height), ForeColor, flags);
-        }
     }
 }
