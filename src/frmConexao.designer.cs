@@ -244,7 +244,7 @@ namespace DalneBex
             // rptitxt_PortaConexao
             // 
             this.rptitxt_PortaConexao.AutoHeight = false;
-            this.rptitxt_PortaConexao.Mask.EditMask = "\\d{0,4}";
+            this.rptitxt_PortaConexao.Mask.EditMask = "\\d{0,5}";
             this.rptitxt_PortaConexao.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.RegEx;
             this.rptitxt_PortaConexao.Mask.ShowPlaceHolders = false;
             this.rptitxt_PortaConexao.Mask.UseMaskAsDisplayFormat = true;

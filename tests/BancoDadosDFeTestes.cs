@@ -36,6 +36,8 @@ namespace DalneBex.Tests
             Assert.Equal(new object[] { primeiro.Id, "000000000000300", Data, 30, "SP" },
                          new object[] { ultimo.Id, ultimo.UltimoNsuConsultado, ultimo.DataVencimento, ultimo.DiasRetroagir, ultimo.UF });
             Assert.Equal(2, dao.Listar<Certificado>(" cnpj = '98765432000110'").Count);
+            Assert.Equal(segundo.Id, dao.SelecionarUltimoNSU("", "id desc", 1).Id);
+            Assert.Equal(new[] { primeiro.Id, segundo.Id }, dao.ListarObjetos(" cnpj = '98765432000110'").Cast<Certificado>().Select(c => c.Id).OrderBy(i => i));
 
             segundo.Deletar<Certificado>();
             Assert.Equal(primeiro.Id, dao.Selecionar<Certificado>(" cnpj = '98765432000110'").Id);

@@ -104,6 +104,9 @@ namespace DalneBex.Tests
             usuario.Salvar<Usuario>();
             Usuario lido = daoUsuario.GetUsuarioRegistro(usuario.Id);
             Assert.Equal("MARIA SILVA", lido.Nome);
+            // The change keeps who changed it and when.
+            Assert.Equal(AppInfo.UsuarioLogado.Id + " - ADMIN", lido.LoginUsuarioAlteracao);
+            Assert.Equal(DateTime.Today, lido.DataAlteracao.Date);
             Assert.Equal(grupo.Id, lido.GrupoUsuario.Id);
             Assert.Null(daoUsuario.GetUsuarioRegistro(usuario.Id, false).GrupoUsuario);
 
@@ -160,6 +163,15 @@ namespace DalneBex.Tests
 
             grupo.Deletar<GrupoUsuario>();
             Assert.Null(dao.GetGrupoUsuario(string.Format(" grupo_usuario.id = {0}", grupo.Id)));
+
+            // A group saved without an observation is read back and listed like any other; one
+            // with no name yet shows as empty.
+            Assert.Equal("", new GrupoUsuario().ToString());
+            GrupoUsuario semObservacao = new GrupoUsuario { Nome = "SEM OBSERVACAO" }.Salvar<GrupoUsuario>();
+            Assert.Equal("SEM OBSERVACAO", semObservacao.Nome);
+            Assert.Contains("SEM OBSERVACAO", dao.Listar<GrupoUsuario>(null).Select(g => g.Nome));
+            Assert.Contains("SEM OBSERVACAO", dao.ListarObjetos(null).Select(g => g.ToString()));
+            semObservacao.Deletar<GrupoUsuario>();
         }
 
         [Fact]
@@ -182,6 +194,12 @@ namespace DalneBex.Tests
             cidade.Deletar<Cidade>();
             Assert.Null(dao.Selecionar<Cidade>(" cidade.id = " + cidade.Id));
             Assert.Equal(antes, dao.VerificarTemCidade());
+
+            // A city without an observation is listed.
+            Cidade semObservacao = new Cidade { Nome = "SEM OBSERVACAO", Uf = "SP", CodigoIbge = 1 }.Salvar<Cidade>();
+            Assert.Single(dao.Listar<Cidade>(" cidade.id = " + semObservacao.Id));
+            Assert.Single(dao.ListarObjetos(" cidade.id = " + semObservacao.Id));
+            semObservacao.Deletar<Cidade>();
         }
 
         [Fact]

@@ -239,6 +239,8 @@ namespace DalneBex.Tests
             primeiro.Salvar<RetornoWS>();
             RetornoWS ultimo = dao.SelecionarUltimoNSU(" empresa_cnpj = '98765432000110'", "ultimo_nsu desc", 1);
             Assert.Equal(new object[] { primeiro.Id, "000000000000200", 138 }, new object[] { ultimo.Id, ultimo.UltimoNSU, ultimo.cStat });
+            // Without a filter the ordering and the limit apply all the same.
+            Assert.Equal(segundo.Id, dao.SelecionarUltimoNSU("", "id desc", 1).Id);
             Assert.Equal(2, dao.Listar<RetornoWS>(" empresa_cnpj = '98765432000110'").Count);
 
             primeiro.Deletar<RetornoWS>();

@@ -206,8 +206,8 @@ namespace DalneBex.ModelosDAO
 
                 if (string.IsNullOrEmpty(filtro))
                 {
-                    dmlSQL = string.Format(consulta, AppInfo.Configuracao.Db_nome) + "   " + ordenacao;
-                    comando = new MySqlCommand(dmlSQL, conexao);
+                    dmlSQL = string.Format(consulta, AppInfo.Configuracao.Db_nome) + "  order by " + ordenacao;
+                    comando = new MySqlCommand(dmlSQL + " limit " + qtdeRegistro.ToString(), conexao);
                 }
                 else
                 {
@@ -353,6 +353,7 @@ namespace DalneBex.ModelosDAO
                 {
                     Certificado certificado = new Certificado();
 
+                    certificado.Id = dataReader.GetInt32("Id");
                     certificado.Nome = ObjectUtil.GetSafeString(dataReader["nome"]);
                     certificado.Cnpj = ObjectUtil.StringExata(ObjectUtil.GetSafeString(dataReader["cnpj"]), 14, true);
                     certificado.DataVencimento = ObjectUtil.GetDateTimeDB(dataReader["data_vencimento"]);

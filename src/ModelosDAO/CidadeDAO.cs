@@ -79,7 +79,7 @@ namespace DalneBex.ModelosDAO
                     AppInfo.Configuracao.Db_nome);
                 cmd.Parameters.Add("?uf", MySqlDbType.VarChar, 2, "uf").Value = item.Uf;
                 cmd.Parameters.Add("?codigo_ibge", MySqlDbType.VarChar, 11, "codigo_ibge").Value = item.CodigoIbge;
-                cmd.Parameters.Add("?nome", MySqlDbType.VarChar, 11, "nome").Value = item.Nome;
+                cmd.Parameters.Add("?nome", MySqlDbType.VarChar, 255, "nome").Value = item.Nome;
                 cmd.Parameters.Add("?inativo", MySqlDbType.Bit, 1, "inativo").Value = item.Inativo;
                 cmd.Parameters.Add("?observacao", MySqlDbType.Text, Int32.MaxValue, "observacao").Value = item.Observacao;
                 cmd.Parameters.Add("?usuario_inclusao_id", MySqlDbType.Int32, 11, "usuario_inclusao_id").Value = AppInfo.UsuarioLogado.Id;
@@ -134,7 +134,7 @@ namespace DalneBex.ModelosDAO
 
                 cmd.Parameters.Add("?uf", MySqlDbType.VarChar, 2, "uf").Value = item.Uf;
                 cmd.Parameters.Add("?codigo_ibge", MySqlDbType.VarChar, 11, "codigo_ibge").Value = item.CodigoIbge;
-                cmd.Parameters.Add("?nome", MySqlDbType.VarChar, 11, "nome").Value = item.Nome;
+                cmd.Parameters.Add("?nome", MySqlDbType.VarChar, 255, "nome").Value = item.Nome;
                 cmd.Parameters.Add("?inativo", MySqlDbType.Bit, 1, "inativo").Value = item.Inativo;
                 cmd.Parameters.Add("?observacao", MySqlDbType.Text, Int32.MaxValue, "observacao").Value = item.Observacao;
                 cmd.Parameters.Add("?usuario_alteracao_id", MySqlDbType.Int32, 11, "usuario_alteracao_id").Value = AppInfo.UsuarioLogado.Id;
@@ -235,7 +235,7 @@ namespace DalneBex.ModelosDAO
                     obj.DataAlteracao = ObjectUtil.GetDateTimeDB(rs["data_alteracao"]);
                     obj.LoginUsuarioInlcusao = ObjectUtil.GetSafeString(rs["usuario_inclusao"]);
                     obj.LoginUsuarioAlteracao = ObjectUtil.GetSafeString(rs["usuario_alteracao"]);
-                    obj.Observacao = rs.GetString("observacao");
+                    obj.Observacao = ObjectUtil.GetSafeString(rs["observacao"]);
                     obj.Inativo = rs.GetBoolean("inativo");
                     result.Add(obj);
                 }
@@ -264,9 +264,16 @@ namespace DalneBex.ModelosDAO
             MySqlCommand cmd = new MySqlCommand();
             cmd.Connection = new ConexaoDB().Conexao;
             cmd.Connection.Open();
-            cmd.CommandText = String.Format("SELECT COUNT(id) FROM {0}.cidade", AppInfo.Configuracao.Db_nome);
-            int.TryParse(cmd.ExecuteScalar().ToString(), out quantidadeCidade);
-            cmd.Connection.Close();
+            try
+            {
+                cmd.CommandText = String.Format("SELECT COUNT(id) FROM {0}.cidade", AppInfo.Configuracao.Db_nome);
+                int.TryParse(cmd.ExecuteScalar().ToString(), out quantidadeCidade);
+            }
+            finally
+            {
+                cmd.Connection.Close();
+                cmd.Dispose();
+            }
 
             return quantidadeCidade;
         }
@@ -307,7 +314,7 @@ namespace DalneBex.ModelosDAO
                     obj.DataAlteracao = ObjectUtil.GetDateTimeDB(rs["data_alteracao"]);
                     obj.LoginUsuarioInlcusao = ObjectUtil.GetSafeString(rs["usuario_inclusao"]);
                     obj.LoginUsuarioAlteracao = ObjectUtil.GetSafeString(rs["usuario_alteracao"]);
-                    obj.Observacao = rs.GetString("Observacao");
+                    obj.Observacao = ObjectUtil.GetSafeString(rs["Observacao"]);
                     obj.Inativo = rs.GetBoolean("inativo");
                     result.Add(obj);
                 }

@@ -214,7 +214,7 @@ namespace DalneBex.ModelosDAO
                     grupoUsuario.LoginUsuarioAlteracao = ObjectUtil.GetSafeString(dados["usuario_alteracao"]);
                     grupoUsuario.DataInclusao = ObjectUtil.GetDateTimeDB(dados["data_inclusao"]);
                     grupoUsuario.DataAlteracao = ObjectUtil.GetDateTimeDB(dados["data_alteracao"]);
-                    grupoUsuario.Observacao = dados.GetString("Observacao");
+                    grupoUsuario.Observacao = ObjectUtil.GetSafeString(dados["Observacao"]);
                     grupoUsuario.Inativo = dados.GetBoolean("Inativo");
 
                     lstModelo.Add((T)(Object)grupoUsuario);
@@ -266,7 +266,7 @@ namespace DalneBex.ModelosDAO
 
                     grupoUsuario.LoginUsuarioInlcusao = ObjectUtil.GetSafeString(dados["usuario_inclusao"]);
                     grupoUsuario.LoginUsuarioAlteracao = ObjectUtil.GetSafeString(dados["usuario_alteracao"]);
-                    grupoUsuario.Observacao = dados.GetString("Observacao");
+                    grupoUsuario.Observacao = ObjectUtil.GetSafeString(dados["Observacao"]);
                     grupoUsuario.Inativo = dados.GetBoolean("Inativo");
 
                     lstModelo.Add(grupoUsuario);
@@ -321,7 +321,7 @@ namespace DalneBex.ModelosDAO
 
                     grupoUsuario.LoginUsuarioInlcusao = ObjectUtil.GetSafeString(dados["usuario_inclusao"]);
                     grupoUsuario.LoginUsuarioAlteracao = ObjectUtil.GetSafeString(dados["usuario_alteracao"]);
-                    grupoUsuario.Observacao = dados.GetString("Observacao");
+                    grupoUsuario.Observacao = ObjectUtil.GetSafeString(dados["Observacao"]);
                     grupoUsuario.Inativo = dados.GetBoolean("Inativo");
 
                     lstModelo.Add(grupoUsuario);

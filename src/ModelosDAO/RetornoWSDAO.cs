@@ -319,11 +319,9 @@ namespace DalneBex.ModelosDAO
                 //Se o filtro for nullo ou vazio chamamos a consulta sem a cláusula Where.
                 if (string.IsNullOrEmpty(filtro))
                 {
-                    // With no filter, ordenacao is appended exactly as given, without an "order
-                    // by" keyword and without a limit. The caller's text must therefore form a
-                    // complete clause on its own, and every row of the table is read.
-                    dmlSQL = string.Format(consulta,AppInfo.Configuracao.Db_nome)+"   " + ordenacao;
-                    da = new MySqlCommand(dmlSQL, conexao);                    
+                    // With no filter, the same "order by" keyword and limit as below are added.
+                    dmlSQL = string.Format(consulta,AppInfo.Configuracao.Db_nome)+"  order by " + ordenacao;
+                    da = new MySqlCommand(dmlSQL + " limit " + qtdeRegistro.ToString(), conexao);                    
                 }
                 //Se tiver filtro informado mudamos a consulta para usar a cláusula where.
                 else
@@ -332,8 +330,8 @@ namespace DalneBex.ModelosDAO
                     // ordenacao must hold only the column list and direction, for example "id
                     // desc". The filter text is concatenated straight into the SQL after WHERE.
                     dmlSQL = string.Format(consultaFiltro, AppInfo.Configuracao.Db_nome) + filtro + "  order by " + ordenacao;
-                    // The limit is added only on this branch. For example, qtdeRegistro 1 with
-                    // ordenacao "id desc" reads at most one row, the newest by id.
+                    // For example, qtdeRegistro 1 with ordenacao "id desc" reads at most one row,
+                    // the newest by id.
                     da = new MySqlCommand(dmlSQL + " limit " + qtdeRegistro.ToString(), conexao);
                     
                 }

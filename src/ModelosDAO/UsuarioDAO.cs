@@ -231,8 +231,8 @@ namespace DalneBex.ModelosDAO
                 cmd.Parameters.Add("?inativo", MySqlDbType.Bit, 1, "inativo").Value = usuario.Inativo;
                 cmd.Parameters.Add("?observacao", MySqlDbType.Text, Int32.MaxValue, "observacao").Value = usuario.Observacao;
 
-                cmd.Parameters.Add("?usuario_alteracao", MySqlDbType.Int32, 11, "usuario_alteracao_id").Value = DBNull.Value;
-                cmd.Parameters.Add("?data_alteracao", MySqlDbType.DateTime, 20, "data_alteracao").Value = DBNull.Value;
+                cmd.Parameters.Add("?usuario_alteracao", MySqlDbType.Int32, 11, "usuario_alteracao_id").Value = AppInfo.UsuarioLogado == null ? (object)DBNull.Value : AppInfo.UsuarioLogado.Id;
+                cmd.Parameters.Add("?data_alteracao", MySqlDbType.DateTime, 20, "data_alteracao").Value = DateTime.Now;
 
                 cmd.Parameters.Add("?id", MySqlDbType.Int32, 11, "id").Value = usuario.Id;
 
@@ -289,8 +289,8 @@ namespace DalneBex.ModelosDAO
                 cmd.Parameters.Add("?inativo", MySqlDbType.Bit, 1, "inativo").Value = usuario.Inativo;
                 cmd.Parameters.Add("?observacao", MySqlDbType.Text, Int32.MaxValue, "observacao").Value = usuario.Observacao;
 
-                cmd.Parameters.Add("?UsuarioAlteracao", MySqlDbType.Int32, 11, "usuario_alteracao_id").Value = DBNull.Value;
-                cmd.Parameters.Add("?data_alteracao", MySqlDbType.DateTime, 20, "data_alteracao").Value = DBNull.Value;
+                cmd.Parameters.Add("?UsuarioAlteracao", MySqlDbType.Int32, 11, "usuario_alteracao_id").Value = AppInfo.UsuarioLogado == null ? (object)DBNull.Value : AppInfo.UsuarioLogado.Id;
+                cmd.Parameters.Add("?data_alteracao", MySqlDbType.DateTime, 20, "data_alteracao").Value = DateTime.Now;
 
                 cmd.Parameters.Add("?id", MySqlDbType.Int32, 11, "id").Value = usuario.Id;
 
@@ -349,7 +349,7 @@ namespace DalneBex.ModelosDAO
                 {
                     if (exc.Message.Contains("REFERENCES"))
                     {
-                        this.Deletar<T>(modelo, true);
+                        return this.Deletar<T>(modelo, true);
                     }
                 }
 

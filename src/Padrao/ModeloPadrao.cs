@@ -85,9 +85,9 @@ namespace DalneBex.Padrao
         }
         public override string ToString()
         {
-            // Models with a "Nome" property display that property's value. Models without one
-            // display their Id, for example "0" before the first save.
-            return this.This.GetType().GetProperty("Nome") == null ? Id + "" : this.This.GetType().GetProperty("Nome").GetValue(this.This, null).ToString();
+            // Models with a "Nome" property display that property's value, empty while it is null.
+            // Models without one display their Id, for example "0" before the first save.
+            return this.This.GetType().GetProperty("Nome") == null ? Id + "" : Convert.ToString(this.This.GetType().GetProperty("Nome").GetValue(this.This, null));
         }
         /// <summary>
         /// Base does nothing and returns default(T). Each model overrides this to pick a DAO.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
+using System.Configuration;
 
 using System.Xml.Serialization;
 using System.Windows.Forms;
@@ -113,9 +114,13 @@ namespace DalneBex.Utilitarios
             get { return "welletra"; }
         }
 
+        /// <summary>
+        /// Read from the "Db_senha" appSettings entry of the executable's configuration file
+        /// (App.config), so the password can be changed without rebuilding.
+        /// </summary>
         public string Db_senha
         {
-            get { return "<DB_PASSWORD>"; }
+            get { return ConfigurationManager.AppSettings["Db_senha"]; }
         }
         public string Db_nome
         {
