@@ -74,6 +74,12 @@ namespace DalneBex.Tests
             Assert.False(Validar("EMPRESA SEM CNPJ", out certificado));
             Assert.Null(certificado);
             Assert.Equal(Resources.validacaoPreenchimentoIncorreto, campoCertificado.ErrorText);
+
+            // A description that names no certificate in the store marks the field the same way.
+            campoCertificado.ErrorText = "";
+            Assert.False(Validar("EMPRESA QUE NAO EXISTE", out certificado));
+            Assert.Null(certificado);
+            Assert.Equal(Resources.validacaoPreenchimentoIncorreto, campoCertificado.ErrorText);
         }
 
         [Theory]

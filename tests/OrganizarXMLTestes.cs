@@ -190,10 +190,8 @@ namespace DalneBex.Tests
         }
 
         [Fact]
-        public void ErroNoArquivoParaSeparaOArquivoEFechaAEspera()
+        public void ErroNumArquivoSeparaEsseArquivoEOrganizaOsOutros()
         {
-            foreach (string arquivo in Directory.GetFiles(origem))
-                File.Delete(arquivo);
             // An Id without a 44-digit key makes the model lookup throw.
             Escrever("ruim.xml", Documento("nfeProc", "nfe", "NFe", "infNFe", "3.10", "123", "dhEmi", "2019-03-15T12:00:00-03:00", "11222333000181", "EMPRESA A LTDA", null, null));
             string raiz = Path.Combine(pasta, "destino");
@@ -202,12 +200,33 @@ namespace DalneBex.Tests
             List<string> textos = Organizar(new OrganizarXML(), raiz, Modelo, true, false, false, DateTime.MinValue, DateTime.MinValue, "", "",
                 out ok, out aberto, out naMensagem);
 
-            Assert.False(ok);
-            Assert.Empty(textos);
+            Assert.True(ok);
+            // The failing file is copied aside and stays; every other file is organized all the same.
             Assert.True(File.Exists(Caminho(raiz, "Não organizado", "ruim.xml")));
-            Assert.True(File.Exists(Path.Combine(origem, "ruim.xml")));
+            Assert.Equal(new[] { "quebrado.xml", "ruim.xml" }, Directory.GetFiles(origem).Select(Path.GetFileName).OrderBy(n => n).ToArray());
+            string mensagem = Assert.Single(textos);
+            Assert.Contains("Foram organizado(s) 4 arquivo(s)", mensagem);
+            Assert.Contains("2 arquivo(s) não foi possível organizar!", mensagem);
             Assert.True(aberto);
+            Assert.False(naMensagem);
             Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Text == Aguarde && !f.IsDisposed);
+        }
+
+        [Fact]
+        public void NFe400TemDiaDaEmissaoESoSegmentosInteirosDoModeloSaoTrocados()
+        {
+            foreach (string arquivo in Directory.GetFiles(origem))
+                File.Delete(arquivo);
+            Escrever("nfe400.xml", Documento("nfeProc", "nfe", "NFe", "infNFe", "4.00", ChaveNFe310, "dhEmi", "2019-03-15T12:00:00-03:00", "11222333000181", "DIAMANTE LTDA", null, null));
+            // The root and the company name hold the text of template items (ANO, DIA).
+            string raiz = Path.Combine(pasta, "NOTAS DO ANO");
+            bool ok, aberto, naMensagem;
+
+            Organizar(new OrganizarXML(), raiz, @"\Razão Social emitente\ANO\DIA", false, false, false, DateTime.MinValue, DateTime.MinValue, "", "",
+                out ok, out aberto, out naMensagem);
+
+            Assert.True(ok);
+            Assert.True(File.Exists(Caminho(raiz, "NFE", "DIAMANTE LTDA", "2019", "Dia de emissão_" + DateTime.Parse("2019-03-15T12:00:00-03:00").Day, "nfe400.xml")));
         }
 
         [Fact]

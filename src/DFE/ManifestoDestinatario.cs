@@ -19,7 +19,7 @@ namespace DalneBex.DFE
 		
 		/// <summary>
 		/// Builds the SOAP 1.2 envelope for an invoice recipient event and returns it as XML text.
-		/// xUF must be a value Utilitario.RetornarCodigoUF accepts, since it is converted twice.
+		/// xUF must be a value Utilitario.RetornarCodigoUF accepts, since the header's cUF comes from it.
 		/// </summary>
 		public string SoapPedidoManifesto(string xUF, int ambiente, int idLote, DalneBex.Enumerados.SituacaoManifesDest tpManifesto, string chaveAcesso)
 		{
@@ -69,7 +69,7 @@ namespace DalneBex.DFE
                         xmlTexto.WriteAttributeString("Id", GetIdManifest(tpManifesto, chaveAcesso));
 
                             // Fixed value, not derived from xUF, unlike cUF in the header.
-                            xmlTexto.WriteAttributeString("cOrgao", "91");
+                            xmlTexto.WriteElementString("cOrgao", "91");
 
                             xmlTexto.WriteElementString("tpAmb", ambiente.ToString());
 
@@ -79,11 +79,13 @@ namespace DalneBex.DFE
                             // zone.
                             xmlTexto.WriteElementString("dhEvento", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss" + fusoHorario));
                             xmlTexto.WriteElementString("tpEvento", GetCodManifestacao(tpManifesto));
-                            xmlTexto.WriteElementString("nSeqEvento", "");
-                            xmlTexto.WriteElementString("verEvento", "");
+                            xmlTexto.WriteElementString("nSeqEvento", "1");
+                            xmlTexto.WriteElementString("verEvento", versaoDados);
                         
-                                    xmlTexto.WriteElementString("cUF", Utilitario.RetornarCodigoUF(xUF).ToString());
-                                    xmlTexto.WriteElementString("xServ", "STATUS");
+                            xmlTexto.WriteStartElement("detEvento");
+                            xmlTexto.WriteAttributeString("versao", versaoDados);
+                                    xmlTexto.WriteElementString("descEvento", GetDescManifestacao(tpManifesto));
+                            xmlTexto.WriteEndElement(); //detEvento
 
                         xmlTexto.WriteEndElement(); //infEvento
 

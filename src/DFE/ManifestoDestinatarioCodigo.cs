@@ -27,6 +27,27 @@ namespace DalneBex.DFE
             }
         }
 
+        /// <summary>
+        /// Descrição do evento (descEvento) de cada manifestação, como o leiaute do evento a
+        /// escreve; sem manifestação devolve vazio.
+        /// </summary>
+        private string GetDescManifestacao(SituacaoManifesDest tpManifesto)
+        {
+            switch (tpManifesto)
+            {
+                case SituacaoManifesDest.Confirmada_Operacao:
+                    return "Confirmacao da Operacao";
+                case SituacaoManifesDest.Ciencia:
+                    return "Ciencia da Operacao";
+                case SituacaoManifesDest.Desconhecida:
+                    return "Desconhecimento da Operacao";
+                case SituacaoManifesDest.Operacao_nao_Realizada:
+                    return "Operacao nao Realizada";
+                default:
+                    return string.Empty;
+            }
+        }
+
         #endregion
     }
 }

@@ -129,19 +129,26 @@ namespace DalneBex.DFE
                     arquivoXML = file.FullName;
                     nomeArquivo = file.Name;
 
-                    // Every handler gets the same text and tests it with its own substring check,
-                    // so one file can be handled by more than one of them. The events handler runs
-                    // last.
-                    string xml = File.ReadAllText(file.FullName);
+                    // A file that throws is logged and set aside, and the next file follows.
+                    try
+                    {
+                        // Every handler gets the same text and tests it with its own substring check,
+                        // so one file can be handled by more than one of them. The events handler runs
+                        // last.
+                        string xml = File.ReadAllText(file.FullName);
 
-                    AplicarOrganizacaoNF(file.FullName, file.Name, xml);
-                    AplicarOrganizacaoCTe(file.FullName, file.Name, xml);
-                    AplicarOrganizacaoMDFe(file.FullName, file.Name, xml);
-                    AplicarOrganizacaoEventos(file.FullName, file.Name, xml);
+                        AplicarOrganizacaoNF(file.FullName, file.Name, xml);
+                        AplicarOrganizacaoCTe(file.FullName, file.Name, xml);
+                        AplicarOrganizacaoMDFe(file.FullName, file.Name, xml);
+                        AplicarOrganizacaoEventos(file.FullName, file.Name, xml);
+                    }
+                    catch (System.Exception ex)
+                    {
+                        Utilitario.Log(string.Format("Ocorreu um problema ao tentar organizar o arquivo. Detalhes: {1}{0}{0}Arquivo que ocasionou o erro: {2}", Environment.NewLine, ex.ToString(), arquivoXML), false);
+                        NaoOrganizado(arquivoXML, nomeArquivo);
+                    }
                 }
 
-                // Reached only if no file throws. Any exception stops the whole loop and skips the
-                // remaining files.
                 Utilitario.CloseProcesso();
 
                 Utilitario.Mensagem("Welletra Cofre - Organização de XML's",
@@ -319,14 +326,12 @@ namespace DalneBex.DFE
                 return false;
 
 
-            string dirOrganizar = string.Join("\\", dirFormaOrganizarXML);
-
             // The key is passed through NomeSegmentoCaminho because it can become the file name
             // when renaming is on.
             var chaveAcesso = NomeSegmentoCaminho(Utilitario.GetInfoChaveAcesso(mdfe.MDFe.infMDFe.Id, TipoInfoDFe.CHAVEACESSO));
 
-            // Only whole segments trigger a replacement, but Replace then acts on the whole joined
-            // path. Every occurrence of the constant's text is substituted.
+            // Each whole segment that names an item is replaced by its value; the path is joined
+            // again after the loop.
             for (int i = 0; i < dirFormaOrganizarXML.Length; i++)
             {
                 switch (dirFormaOrganizarXML[i])
@@ -334,37 +339,39 @@ namespace DalneBex.DFE
                     case OrganizarXML.anoEmissao:
                         // Year and month come from the access key, not the issue date. Only the
                         // day is read from dhEmi.
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.anoEmissao, OrganizarXML.digitoMilenio + Utilitario.GetInfoChaveAcesso(chaveAcesso, TipoInfoDFe.ANO));
+                        dirFormaOrganizarXML[i] = OrganizarXML.digitoMilenio + Utilitario.GetInfoChaveAcesso(chaveAcesso, TipoInfoDFe.ANO);
                         break;
                     case OrganizarXML.mesEmissao:
                         var mes = Utilitario.GetInfoChaveAcesso(chaveAcesso, TipoInfoDFe.MES);
                         // A month of "03" parses to 3, and the NomeMes name for 3 is used in upper
                         // case. A value outside the enum gives its number as text.
                         var mesExtenso = ((NomeMes)int.Parse(mes)).ToString().ToUpper();
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.mesEmissao, mesExtenso);
+                        dirFormaOrganizarXML[i] = mesExtenso;
                         break;
                     case OrganizarXML.diaEmissao:
                         var dhEmi = ObjectUtil.GetDateTimeDB(mdfe.MDFe.infMDFe.ide.dhEmi);
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.diaEmissao, "Dia de emissão_" + ObjectUtil.GetSafeInteger(dhEmi.Day).ToString());
+                        dirFormaOrganizarXML[i] = "Dia de emissão_" + ObjectUtil.GetSafeInteger(dhEmi.Day).ToString();
                         break;
                     // MDF-e has no recipient, so recipient segments stay as literal folder names.
                     case OrganizarXML.cnpjDest:
                         break;
                     case OrganizarXML.cnpjEmit:
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.cnpjEmit, NomeSegmentoCaminho(mdfe.MDFe.infMDFe.emit.CNPJ));
+                        dirFormaOrganizarXML[i] = NomeSegmentoCaminho(mdfe.MDFe.infMDFe.emit.CNPJ);
                         break;
                     case OrganizarXML.razaoSocialDest:
                         break;
                     case OrganizarXML.razaoSocialEmit:
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.razaoSocialEmit, NomeSegmentoCaminho(mdfe.MDFe.infMDFe.emit.xNome));
+                        dirFormaOrganizarXML[i] = NomeSegmentoCaminho(mdfe.MDFe.infMDFe.emit.xNome);
                         break;
                     case OrganizarXML.ufDest:
                         break;
                     case OrganizarXML.ufEmit:
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.ufEmit, NomeSegmentoCaminho(mdfe.MDFe.infMDFe.emit.enderEmit.UF));
+                        dirFormaOrganizarXML[i] = NomeSegmentoCaminho(mdfe.MDFe.infMDFe.emit.enderEmit.UF);
                         break;
                 }
             }
+
+            string dirOrganizar = string.Join("\\", dirFormaOrganizarXML);
 
             if (!Directory.Exists(dirOrganizar))
                 Directory.CreateDirectory(dirOrganizar);
@@ -398,8 +405,8 @@ namespace DalneBex.DFE
 
                     dirOrganizar = this.DirDestino.Replace(this.DirRootDest, Path.Combine(this.DirRootDest, modeloExtenso));
 
-                    // The split pieces are only used to find which template items occur. The
-                    // replacements are made on the joined string in OrganizarCTe.
+                    // OrganizarCTe replaces the template items piece by piece and joins the pieces
+                    // again.
                     var dirFormaOrganizarXML = dirOrganizar.Split('\\');
 
                     // CT-e and NF-e filters try date first, then recipient CNPJ or CPF, then
@@ -428,8 +435,6 @@ namespace DalneBex.DFE
                 return false;
 
 
-            string dirOrganizar = string.Join("\\", dirFormaOrganizarXML);
-
             var chaveAcesso = NomeSegmentoCaminho(Utilitario.GetInfoChaveAcesso(cte.CTe.infCte.Id, TipoInfoDFe.CHAVEACESSO));
 
             for (int i = 0; i < dirFormaOrganizarXML.Length; i++)
@@ -437,16 +442,16 @@ namespace DalneBex.DFE
                 switch (dirFormaOrganizarXML[i])
                 {
                     case OrganizarXML.anoEmissao:
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.anoEmissao, OrganizarXML.digitoMilenio + Utilitario.GetInfoChaveAcesso(chaveAcesso, TipoInfoDFe.ANO));
+                        dirFormaOrganizarXML[i] = OrganizarXML.digitoMilenio + Utilitario.GetInfoChaveAcesso(chaveAcesso, TipoInfoDFe.ANO);
                         break;
                     case OrganizarXML.mesEmissao:
                         var mes = Utilitario.GetInfoChaveAcesso(chaveAcesso, TipoInfoDFe.MES);
                         var mesExtenso = ((NomeMes)int.Parse(mes)).ToString().ToUpper();
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.mesEmissao, mesExtenso);
+                        dirFormaOrganizarXML[i] = mesExtenso;
                         break;
                     case OrganizarXML.diaEmissao:
                         var dhEmi = ObjectUtil.GetDateTimeDB(cte.CTe.infCte.ide.dhEmi);
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.diaEmissao, "Dia de emissão_" + ObjectUtil.GetSafeInteger(dhEmi.Day).ToString());
+                        dirFormaOrganizarXML[i] = "Dia de emissão_" + ObjectUtil.GetSafeInteger(dhEmi.Day).ToString();
                         break;
                     case OrganizarXML.cnpjDest:
                         // If both CNPJ and CPF are filled, the CPF wins because it is assigned
@@ -457,29 +462,31 @@ namespace DalneBex.DFE
                         if (!Utilitario.StringIsNullOrEmptyOrWhiteSpace(cte.CTe.infCte.dest?.CPF))
                             nomeCnpjDest = cte.CTe.infCte.dest.CPF;
 
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.cnpjDest, NomeSegmentoCaminho(nomeCnpjDest));
+                        dirFormaOrganizarXML[i] = NomeSegmentoCaminho(nomeCnpjDest);
                         break;
                     case OrganizarXML.cnpjEmit:
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.cnpjEmit, NomeSegmentoCaminho(cte.CTe.infCte.emit.CNPJ));
+                        dirFormaOrganizarXML[i] = NomeSegmentoCaminho(cte.CTe.infCte.emit.CNPJ);
                         break;
                     case OrganizarXML.razaoSocialDest:
                         // A missing recipient gives a fixed folder name instead of an empty
                         // segment.
                         var razaoDest = Utilitario.StringIsNullOrEmptyOrWhiteSpace(cte.CTe.infCte.dest?.xNome) ? "SEM RAZÃO SOCIAL" : cte.CTe.infCte.dest.xNome;
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.razaoSocialDest, NomeSegmentoCaminho(razaoDest));
+                        dirFormaOrganizarXML[i] = NomeSegmentoCaminho(razaoDest);
                         break;
                     case OrganizarXML.razaoSocialEmit:
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.razaoSocialEmit, NomeSegmentoCaminho(cte.CTe.infCte.emit.xNome));
+                        dirFormaOrganizarXML[i] = NomeSegmentoCaminho(cte.CTe.infCte.emit.xNome);
                         break;
                     case OrganizarXML.ufDest:
                         var ufDest = Utilitario.StringIsNullOrEmptyOrWhiteSpace(cte.CTe.infCte.dest?.enderDest?.UF) ? "SEM UF" : cte.CTe.infCte.dest.enderDest.UF;
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.ufDest, NomeSegmentoCaminho(ufDest));
+                        dirFormaOrganizarXML[i] = NomeSegmentoCaminho(ufDest);
                         break;
                     case OrganizarXML.ufEmit:
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.ufEmit, NomeSegmentoCaminho(cte.CTe.infCte.emit.enderEmit.UF));
+                        dirFormaOrganizarXML[i] = NomeSegmentoCaminho(cte.CTe.infCte.emit.enderEmit.UF);
                         break;
                 }
             }
+
+            string dirOrganizar = string.Join("\\", dirFormaOrganizarXML);
 
             if (!Directory.Exists(dirOrganizar))
                 Directory.CreateDirectory(dirOrganizar);
@@ -592,8 +599,6 @@ namespace DalneBex.DFE
                 return false;
 
 
-            string dirOrganizar = string.Join("\\", dirFormaOrganizarXML);
-
             var chaveAcesso = NomeSegmentoCaminho(Utilitario.GetInfoChaveAcesso(nfe.NFe.infNFe.Id, TipoInfoDFe.CHAVEACESSO));
 
             for (int i = 0; i < dirFormaOrganizarXML.Length; i++)
@@ -601,24 +606,23 @@ namespace DalneBex.DFE
                 switch (dirFormaOrganizarXML[i])
                 {
                     case OrganizarXML.anoEmissao:
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.anoEmissao, OrganizarXML.digitoMilenio + Utilitario.GetInfoChaveAcesso(chaveAcesso, TipoInfoDFe.ANO));
+                        dirFormaOrganizarXML[i] = OrganizarXML.digitoMilenio + Utilitario.GetInfoChaveAcesso(chaveAcesso, TipoInfoDFe.ANO);
                         break;
                     case OrganizarXML.mesEmissao:
                         var mes = Utilitario.GetInfoChaveAcesso(chaveAcesso, TipoInfoDFe.MES);
                         var mesExtenso = ((NomeMes)int.Parse(mes)).ToString().ToUpper();
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.mesEmissao, mesExtenso);
+                        dirFormaOrganizarXML[i] = mesExtenso;
                         break;
                     case OrganizarXML.diaEmissao:
-                        // Layout 2.00 carries only the date in dEmi, and 3.10 carries the date and
-                        // time in dhEmi. Any other version keeps MinValue, which puts the file in
-                        // the folder for day 1.
+                        // Layout 2.00 carries only the date in dEmi; later layouts (3.10, 4.00)
+                        // carry the date and time in dhEmi.
                         DateTime dhEmi = DateTime.MinValue;
                         if (nfe.NFe.infNFe.versao == "2.00")
                             dhEmi = ObjectUtil.GetDateTimeDB(nfe.NFe.infNFe.ide.dEmi);
-                        else if (nfe.NFe.infNFe.versao == "3.10")
+                        else
                             dhEmi = ObjectUtil.GetDateTimeDB(nfe.NFe.infNFe.ide.dhEmi);
 
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.diaEmissao, "Dia de emissão_" + ObjectUtil.GetSafeInteger(dhEmi.Day).ToString());
+                        dirFormaOrganizarXML[i] = "Dia de emissão_" + ObjectUtil.GetSafeInteger(dhEmi.Day).ToString();
                         break;
                     case OrganizarXML.cnpjDest:
                         var nomeCnpjDest = string.Empty;
@@ -627,27 +631,29 @@ namespace DalneBex.DFE
                         if (!Utilitario.StringIsNullOrEmptyOrWhiteSpace(nfe.NFe.infNFe.dest?.CPF))
                             nomeCnpjDest = nfe.NFe.infNFe.dest.CPF;
 
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.cnpjDest, NomeSegmentoCaminho(nomeCnpjDest));
+                        dirFormaOrganizarXML[i] = NomeSegmentoCaminho(nomeCnpjDest);
                         break;
                     case OrganizarXML.cnpjEmit:
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.cnpjEmit, NomeSegmentoCaminho(nfe.NFe.infNFe.emit.CNPJ));
+                        dirFormaOrganizarXML[i] = NomeSegmentoCaminho(nfe.NFe.infNFe.emit.CNPJ);
                         break;
                     case OrganizarXML.razaoSocialDest:
                         var razaoDest = Utilitario.StringIsNullOrEmptyOrWhiteSpace(nfe.NFe.infNFe.dest?.xNome) ? "SEM RAZÃO SOCIAL" : nfe.NFe.infNFe.dest.xNome;
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.razaoSocialDest, NomeSegmentoCaminho(razaoDest));
+                        dirFormaOrganizarXML[i] = NomeSegmentoCaminho(razaoDest);
                         break;
                     case OrganizarXML.razaoSocialEmit:
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.razaoSocialEmit, NomeSegmentoCaminho(nfe.NFe.infNFe.emit.xNome));
+                        dirFormaOrganizarXML[i] = NomeSegmentoCaminho(nfe.NFe.infNFe.emit.xNome);
                         break;
                     case OrganizarXML.ufDest:
                         var ufDest = Utilitario.StringIsNullOrEmptyOrWhiteSpace(nfe.NFe.infNFe.dest?.enderDest?.UF) ? "SEM UF" : nfe.NFe.infNFe.dest.enderDest.UF;
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.ufDest, NomeSegmentoCaminho(ufDest));
+                        dirFormaOrganizarXML[i] = NomeSegmentoCaminho(ufDest);
                         break;
                     case OrganizarXML.ufEmit:
-                        dirOrganizar = dirOrganizar.Replace(OrganizarXML.ufEmit, NomeSegmentoCaminho(nfe.NFe.infNFe.emit.enderEmit.UF));
+                        dirFormaOrganizarXML[i] = NomeSegmentoCaminho(nfe.NFe.infNFe.emit.enderEmit.UF);
                         break;
                 }
             }
+
+            string dirOrganizar = string.Join("\\", dirFormaOrganizarXML);
 
             if (!Directory.Exists(dirOrganizar))
                 Directory.CreateDirectory(dirOrganizar);
@@ -671,8 +677,7 @@ namespace DalneBex.DFE
                 #region Filtro por emissão
                 if (dataEmissInicial != DateTime.MinValue && dataEmissFinal != DateTime.MaxValue)
                 {
-                    // This branch reads dhEmi for every version except 2.00, while the day folder
-                    // above reads it only for 3.10.
+                    // Like the day folder above, this reads dhEmi for every version except 2.00.
                     var dhEmiss = nfe.NFe.infNFe.versao == "2.00" ? ObjectUtil.GetDateTimeDB(nfe.NFe.infNFe.ide.dEmi) : ObjectUtil.GetDateTimeDB(nfe.NFe.infNFe.ide.dhEmi);
 
                     if (dhEmiss >= dataEmissInicial && dhEmiss <= dataEmissFinal)

@@ -35,10 +35,11 @@ namespace DalneBex.Utilitarios
                 return false;
             }
             // Uses the first certificate whose subject name matches the description.
-            certificado =
-                Utilitario.CarregarCertificados().Find(X509FindType.FindBySubjectName, descricaoCertificado, false)[0];
-            // A CNPJ result of "ERRO" rejects the certificate as incorrectly filled.
-            if (Utilitario.ExtrairDadosCertificadoDigital(certificado, ExtrairInfoCertificado.Cnpj) == "ERRO")
+            X509Certificate2Collection encontrados =
+                Utilitario.CarregarCertificados().Find(X509FindType.FindBySubjectName, descricaoCertificado, false);
+            certificado = encontrados.Count > 0 ? encontrados[0] : null;
+            // No matching certificate, or a CNPJ result of "ERRO", rejects it as incorrectly filled.
+            if (certificado == null || Utilitario.ExtrairDadosCertificadoDigital(certificado, ExtrairInfoCertificado.Cnpj) == "ERRO")
             {
                 campoCertificado.ErrorIconAlignment = ErrorIconAlignment.MiddleRight;
                 campoCertificado.ErrorText = Resources.validacaoPreenchimentoIncorreto;
