@@ -614,14 +614,7 @@ namespace DalneBex.DFE
                         dirFormaOrganizarXML[i] = mesExtenso;
                         break;
                     case OrganizarXML.diaEmissao:
-                        // Layout 2.00 carries only the date in dEmi; later layouts (3.10, 4.00)
-                        // carry the date and time in dhEmi.
-                        DateTime dhEmi = DateTime.MinValue;
-                        if (nfe.NFe.infNFe.versao == "2.00")
-                            dhEmi = ObjectUtil.GetDateTimeDB(nfe.NFe.infNFe.ide.dEmi);
-                        else
-                            dhEmi = ObjectUtil.GetDateTimeDB(nfe.NFe.infNFe.ide.dhEmi);
-
+                        DateTime dhEmi = DataEmissaoNF(nfe);
                         dirFormaOrganizarXML[i] = "Dia de emissão_" + ObjectUtil.GetSafeInteger(dhEmi.Day).ToString();
                         break;
                     case OrganizarXML.cnpjDest:
@@ -677,8 +670,7 @@ namespace DalneBex.DFE
                 #region Filtro por emissão
                 if (dataEmissInicial != DateTime.MinValue && dataEmissFinal != DateTime.MaxValue)
                 {
-                    // Like the day folder above, this reads dhEmi for every version except 2.00.
-                    var dhEmiss = nfe.NFe.infNFe.versao == "2.00" ? ObjectUtil.GetDateTimeDB(nfe.NFe.infNFe.ide.dEmi) : ObjectUtil.GetDateTimeDB(nfe.NFe.infNFe.ide.dhEmi);
+                    var dhEmiss = DataEmissaoNF(nfe);
 
                     if (dhEmiss >= dataEmissInicial && dhEmiss <= dataEmissFinal)
                     {
@@ -716,6 +708,15 @@ namespace DalneBex.DFE
                 arquivoOrganizar = arquivoXML;
 
             #endregion
+        }
+
+        /// <summary>
+        /// Issue date of an NF-e, for the day folder and the date filter alike: layout 2.00 carries
+        /// only the date in dEmi; later layouts (3.10, 4.00) carry the date and time in dhEmi.
+        /// </summary>
+        private static DateTime DataEmissaoNF(nfeProc nfe)
+        {
+            return nfe.NFe.infNFe.versao == "2.00" ? ObjectUtil.GetDateTimeDB(nfe.NFe.infNFe.ide.dEmi) : ObjectUtil.GetDateTimeDB(nfe.NFe.infNFe.ide.dhEmi);
         }
 
         /// <summary>
