@@ -22,13 +22,13 @@ namespace DalneBex.Tests
                 tela.Show();
                 Assert.Equal(new object[] { hoje, hoje, true, TipoFiltroPeriodo.HOJE }, Estado(filtro));
 
-                filtro.cbPeriodoPersonalizado.SelectedIndex = 1;
+                filtro.cbPeriodoPersonalizado.SelectedIndex = (int)TipoFiltroPeriodo.ESTA_SEMANA;
                 Assert.Equal(new object[] { domingo, domingo.AddDays(6), true, TipoFiltroPeriodo.ESTA_SEMANA }, Estado(filtro));
-                filtro.cbPeriodoPersonalizado.SelectedIndex = 2;
+                filtro.cbPeriodoPersonalizado.SelectedIndex = (int)TipoFiltroPeriodo.ESTE_MES;
                 Assert.Equal(new object[] { inicioMes, fimMes, true, TipoFiltroPeriodo.ESTE_MES }, Estado(filtro));
-                filtro.cbPeriodoPersonalizado.SelectedIndex = 3;
+                filtro.cbPeriodoPersonalizado.SelectedIndex = (int)TipoFiltroPeriodo.ESTE_ANO;
                 Assert.Equal(new object[] { new DateTime(hoje.Year, 1, 1), new DateTime(hoje.Year, 12, 31), true, TipoFiltroPeriodo.ESTE_ANO }, Estado(filtro));
-                filtro.cbPeriodoPersonalizado.SelectedIndex = 4;
+                filtro.cbPeriodoPersonalizado.SelectedIndex = (int)TipoFiltroPeriodo.TODOS;
                 Assert.Equal(new object[] { DateTime.MinValue, DateTime.MaxValue, true, TipoFiltroPeriodo.TODOS }, Estado(filtro));
 
                 // Set by the program instead of chosen: the combo follows and the dates with it.
@@ -39,7 +39,7 @@ namespace DalneBex.Tests
                 Assert.Equal(new DateTime(2024, 1, 5), filtro.DataInicial);
 
                 // "Não filtrar" only changes the type; the dates stay as they were.
-                filtro.cbPeriodoPersonalizado.SelectedIndex = 6;
+                filtro.cbPeriodoPersonalizado.SelectedIndex = (int)TipoFiltroPeriodo.NAO_FILTRAR;
                 Assert.Equal(new object[] { new DateTime(2024, 1, 5), fimMes, false, TipoFiltroPeriodo.NAO_FILTRAR }, Estado(filtro));
             }
         }

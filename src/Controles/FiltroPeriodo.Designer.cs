@@ -37,44 +37,44 @@ namespace DalneBex.Controles
         {
             if (!string.IsNullOrEmpty(cbPeriodoPersonalizado.Text))
             {
-                switch (cbPeriodoPersonalizado.SelectedIndex)
+                switch ((TipoFiltroPeriodo)cbPeriodoPersonalizado.SelectedIndex)
                 {
-                    case 0:
+                    case TipoFiltroPeriodo.HOJE:
                         this.dtInicial.DateTime = DateTime.Today;
                         this.dtFinal.DateTime = DateTime.Today;
                         this.dtInicial.ReadOnly = true;
                         this.dtFinal.ReadOnly = true;
                         TipoFiltro = TipoFiltroPeriodo.HOJE;
                         break;
-                    case 1:
+                    case TipoFiltroPeriodo.ESTA_SEMANA:
                         this.dtInicial.DateTime = Utilitario.RetornarPrimeiroDiaSemana(DateTime.Today);
                         this.dtFinal.DateTime = this.dtInicial.DateTime.AddDays(6);
                         this.dtInicial.ReadOnly = true;
                         this.dtFinal.ReadOnly = true;
                         TipoFiltro = TipoFiltroPeriodo.ESTA_SEMANA;
                         break;
-                    case 2:
+                    case TipoFiltroPeriodo.ESTE_MES:
                         this.dtInicial.DateTime = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
                         this.dtFinal.DateTime = new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.DaysInMonth(DateTime.Today.Year, DateTime.Today.Month));
                         this.dtInicial.ReadOnly = true;
                         this.dtFinal.ReadOnly = true;
                         TipoFiltro = TipoFiltroPeriodo.ESTE_MES;
                         break;
-                    case 3:
+                    case TipoFiltroPeriodo.ESTE_ANO:
                         this.dtInicial.DateTime = new DateTime(DateTime.Today.Year, 1, 1);
                         this.dtFinal.DateTime = new DateTime(DateTime.Today.Year, 12, 31);
                         this.dtInicial.ReadOnly = true;
                         this.dtFinal.ReadOnly = true;
                         TipoFiltro = TipoFiltroPeriodo.ESTE_ANO;
                         break;
-                    case 4:
+                    case TipoFiltroPeriodo.TODOS:
                         this.dtInicial.ResetText();
                         this.dtFinal.ResetText();
                         this.dtInicial.ReadOnly = true;
                         this.dtFinal.ReadOnly = true;
                         TipoFiltro = TipoFiltroPeriodo.TODOS;
                         break;
-                    case 5:
+                    case TipoFiltroPeriodo.PERSONALIZADO:
                         this.dtInicial.DateTime = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
                         this.dtFinal.DateTime = new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.DaysInMonth(DateTime.Today.Year, DateTime.Today.Month));
                         this.dtInicial.ReadOnly = false;
@@ -101,9 +101,9 @@ namespace DalneBex.Controles
         private void InitializeComponent()
         {
             this.gpcPeriodo = new DevExpress.XtraEditors.GroupControl();
-            this.label11 = new System.Windows.Forms.Label();
+            this.lblPeriodoFinal = new System.Windows.Forms.Label();
             this.dtFinal = new DevExpress.XtraEditors.DateEdit();
-            this.label10 = new System.Windows.Forms.Label();
+            this.lblPeriodoInicial = new System.Windows.Forms.Label();
             this.dtInicial = new DevExpress.XtraEditors.DateEdit();
             this.cbPeriodoPersonalizado = new DevExpress.XtraEditors.ComboBoxEdit();
             ((System.ComponentModel.ISupportInitialize)(this.gpcPeriodo)).BeginInit();
@@ -120,9 +120,9 @@ namespace DalneBex.Controles
             this.gpcPeriodo.Appearance.BackColor = System.Drawing.SystemColors.ButtonHighlight;
             this.gpcPeriodo.Appearance.Options.UseBackColor = true;
             this.gpcPeriodo.CaptionImage = global::DalneBex.Properties.Resources.filtrar_periodo;
-            this.gpcPeriodo.Controls.Add(this.label11);
+            this.gpcPeriodo.Controls.Add(this.lblPeriodoFinal);
             this.gpcPeriodo.Controls.Add(this.dtFinal);
-            this.gpcPeriodo.Controls.Add(this.label10);
+            this.gpcPeriodo.Controls.Add(this.lblPeriodoInicial);
             this.gpcPeriodo.Controls.Add(this.dtInicial);
             this.gpcPeriodo.Controls.Add(this.cbPeriodoPersonalizado);
             this.gpcPeriodo.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -132,14 +132,14 @@ namespace DalneBex.Controles
             this.gpcPeriodo.TabIndex = 6;
             this.gpcPeriodo.Text = "Período";
             // 
-            // label11
+            // lblPeriodoFinal
             // 
-            this.label11.AutoSize = true;
-            this.label11.Location = new System.Drawing.Point(97, 65);
-            this.label11.Name = "label11";
-            this.label11.Size = new System.Drawing.Size(66, 13);
-            this.label11.TabIndex = 4;
-            this.label11.Text = "Período final";
+            this.lblPeriodoFinal.AutoSize = true;
+            this.lblPeriodoFinal.Location = new System.Drawing.Point(97, 65);
+            this.lblPeriodoFinal.Name = "lblPeriodoFinal";
+            this.lblPeriodoFinal.Size = new System.Drawing.Size(66, 13);
+            this.lblPeriodoFinal.TabIndex = 4;
+            this.lblPeriodoFinal.Text = "Período final";
             // 
             // dtFinal
             // 
@@ -155,14 +155,14 @@ namespace DalneBex.Controles
             this.dtFinal.Size = new System.Drawing.Size(98, 20);
             this.dtFinal.TabIndex = 3;
             // 
-            // label10
+            // lblPeriodoInicial
             // 
-            this.label10.AutoSize = true;
-            this.label10.Location = new System.Drawing.Point(7, 65);
-            this.label10.Name = "label10";
-            this.label10.Size = new System.Drawing.Size(71, 13);
-            this.label10.TabIndex = 2;
-            this.label10.Text = "Período inicial";
+            this.lblPeriodoInicial.AutoSize = true;
+            this.lblPeriodoInicial.Location = new System.Drawing.Point(7, 65);
+            this.lblPeriodoInicial.Name = "lblPeriodoInicial";
+            this.lblPeriodoInicial.Size = new System.Drawing.Size(71, 13);
+            this.lblPeriodoInicial.TabIndex = 2;
+            this.lblPeriodoInicial.Text = "Período inicial";
             // 
             // dtInicial
             // 
@@ -223,9 +223,9 @@ namespace DalneBex.Controles
 
         public DevExpress.XtraEditors.ComboBoxEdit cbPeriodoPersonalizado;
         public DevExpress.XtraEditors.DateEdit dtInicial;
-        private System.Windows.Forms.Label label10;
+        private System.Windows.Forms.Label lblPeriodoInicial;
         public DevExpress.XtraEditors.DateEdit dtFinal;
-        public System.Windows.Forms.Label label11;
+        public System.Windows.Forms.Label lblPeriodoFinal;
         public DevExpress.XtraEditors.GroupControl gpcPeriodo;
     }
 }
