@@ -353,7 +353,7 @@ namespace DalneBex.ModelosDAO
                     itemEncontrado.Endereco.Cep = ObjectUtil.GetSafeString(Dados["cep"]);
                     itemEncontrado.Endereco.Telefone = ObjectUtil.GetSafeString(Dados["telefone"]);
                     itemEncontrado.Licenca = ObjectUtil.GetSafeString(Dados["licenca"]);
-                    itemEncontrado.LogoEmpresa = (Dados["logo_empresa"] == null || Dados["logo_empresa"] == DBNull.Value) ? (byte[])(null) : (byte[])Dados["logo_empresa"];
+                    itemEncontrado.LogoEmpresa = (Dados["logo_empresa"] == null || Dados["logo_empresa"] == DBNull.Value) ? null : (byte[])Dados["logo_empresa"];
                     itemEncontrado.VersaoDB = ObjectUtil.GetSafeInteger(Dados["versao_db"]);
                     itemEncontrado.LocalSalvamentoXML = ObjectUtil.GetSafeString(Dados["local_salvamento_xml"]);
                     itemEncontrado.DataInclusao = ObjectUtil.GetDateTimeDB(Dados["data_inclusao"]);

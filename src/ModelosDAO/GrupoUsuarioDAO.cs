@@ -26,7 +26,7 @@ namespace DalneBex.ModelosDAO
 
             try
             {
-                GrupoUsuario grupoUsuario = (Object)modelo as GrupoUsuario;
+                GrupoUsuario grupoUsuario = modelo as GrupoUsuario;
                 MySqlCommand oComando = new MySqlCommand();
                 oComando.Connection = oConexao;
 
@@ -104,7 +104,7 @@ namespace DalneBex.ModelosDAO
 
             try
             {
-                GrupoUsuario grupoUsuario = (Object)modelo as GrupoUsuario;
+                GrupoUsuario grupoUsuario = modelo as GrupoUsuario;
                 MySqlCommand oComando = new MySqlCommand();
                 oComando.Connection = oConexao;
                 //MySqlCommand
@@ -148,7 +148,7 @@ namespace DalneBex.ModelosDAO
 
             try
             {
-                GrupoUsuario grupoUsuario = (Object)modelo as GrupoUsuario;
+                GrupoUsuario grupoUsuario = modelo as GrupoUsuario;
                 //SQL
                 dmlSQL = String.Format(@"DELETE FROM {1}.grupo_usuario WHERE Id = {0}", grupoUsuario.Id, AppInfo.Configuracao.Db_nome);
                 //Abre conexão

@@ -74,7 +74,7 @@ namespace DalneBex.ModelosDAO
             var conexao = new ConexaoDB().Conexao;
             try
             {
-                var info = (object)modelo as RelatorioCustom;
+                var info = modelo as RelatorioCustom;
                 var sqlCommandInsert = new MySqlCommand();
                 sqlCommandInsert.Connection = conexao;
 
@@ -148,7 +148,7 @@ namespace DalneBex.ModelosDAO
             var conexao = new ConexaoDB().Conexao;
             try
             {
-                var info = (object)modelo as RelatorioCustom;
+                var info = modelo as RelatorioCustom;
                 var sqlCommandUpdate = new MySqlCommand();
                 sqlCommandUpdate.Connection = conexao;
 
@@ -205,7 +205,7 @@ namespace DalneBex.ModelosDAO
             var conexao = new ConexaoDB().Conexao;
             try
             {
-                var info = (object)modelo as RelatorioCustom;
+                var info = modelo as RelatorioCustom;
                 dmlSQL = string.Format("DELETE FROM {1}.relatorio_custom WHERE Id = {0}", info.Id,
                     AppInfo.Configuracao.Db_nome);
                 conexao.Open();

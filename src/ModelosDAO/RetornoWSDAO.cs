@@ -128,7 +128,7 @@ namespace DalneBex.ModelosDAO
             MySqlConnection conexao = new DalneBex.DB.ConexaoDB().Conexao;
             try
             {
-                RetornoWS retorno = (RetornoWS)(modelo as RetornoWS);
+                RetornoWS retorno = modelo as RetornoWS;
                 MySqlCommand da = new MySqlCommand();
                 da.Connection = conexao;
                 // Only placeholder {3}, the database name, appears in the text. The id, table name
@@ -204,7 +204,7 @@ namespace DalneBex.ModelosDAO
             MySqlConnection conexao = new DalneBex.DB.ConexaoDB().Conexao;
             try
             {
-                RetornoWS retorno = (RetornoWS)(modelo as RetornoWS);
+                RetornoWS retorno = modelo as RetornoWS;
                 // The id is formatted into the SQL text rather than passed as a parameter. Because
                 // Id is formatted as a number, the statement always deletes at most one row.
                 dmlSQL = string.Format("DELETE FROM {1}.retorno_ws WHERE Id = {0}", retorno.Id, AppInfo.Configuracao.Db_nome);
@@ -373,7 +373,7 @@ namespace DalneBex.ModelosDAO
                 }
                 Consulta.Dispose();
                 da.Dispose();                
-                return retorno as RetornoWS;
+                return retorno;
             }
             catch (Exception ex)
             {
