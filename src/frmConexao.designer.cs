@@ -95,7 +95,7 @@ namespace DalneBex
                 AppConfiguracao.Conexoes conexao = view.GetFocusedRow() as AppConfiguracao.Conexoes;
                 if (conexao == null) return;
                 if (DevExpress.XtraEditors.XtraMessageBox.Show(
-                    String.Format("{0}", conexao == null ? "Deseja excluir a linha selecionada?" : "Deseja excluir a informação da conexão " + conexao), 
+                    conexao == null ? "Deseja excluir a linha selecionada?" : "Deseja excluir a informação da conexão " + conexao, 
                     "Conexão", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
                 {
                     this.config.ListaConexoes.RemoveAt(this.config.ListaConexoes.FindIndex(f => f.ToString() == conexao.ToString()));

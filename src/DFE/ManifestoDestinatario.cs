@@ -97,7 +97,6 @@ namespace DalneBex.DFE
 				xmlTexto.WriteEndDocument();
 
 				xmlTexto.Flush();
-                xmlTexto.Flush();
 
                 // Detection is on, so the UTF-8 byte order mark the writer emits is consumed
                 // rather than returned in the text.
@@ -105,7 +104,7 @@ namespace DalneBex.DFE
 
 				//Vai para posição zero no streamer do retorno do xml
 				stream.Seek(0, SeekOrigin.Begin);
-                soap += st.ReadToEnd();
+                soap = st.ReadToEnd();
 			}
             return soap;
 

@@ -350,7 +350,7 @@ namespace DalneBex.DFE
                         break;
                     case OrganizarXML.diaEmissao:
                         var dhEmi = ObjectUtil.GetDateTimeDB(mdfe.MDFe.infMDFe.ide.dhEmi);
-                        dirFormaOrganizarXML[i] = "Dia de emissão_" + ObjectUtil.GetSafeInteger(dhEmi.Day).ToString();
+                        dirFormaOrganizarXML[i] = "Dia de emissão_" + dhEmi.Day.ToString();
                         break;
                     // MDF-e has no recipient, so recipient segments stay as literal folder names.
                     case OrganizarXML.cnpjDest:
@@ -451,7 +451,7 @@ namespace DalneBex.DFE
                         break;
                     case OrganizarXML.diaEmissao:
                         var dhEmi = ObjectUtil.GetDateTimeDB(cte.CTe.infCte.ide.dhEmi);
-                        dirFormaOrganizarXML[i] = "Dia de emissão_" + ObjectUtil.GetSafeInteger(dhEmi.Day).ToString();
+                        dirFormaOrganizarXML[i] = "Dia de emissão_" + dhEmi.Day.ToString();
                         break;
                     case OrganizarXML.cnpjDest:
                         // If both CNPJ and CPF are filled, the CPF wins because it is assigned
@@ -615,7 +615,7 @@ namespace DalneBex.DFE
                         break;
                     case OrganizarXML.diaEmissao:
                         DateTime dhEmi = DataEmissaoNF(nfe);
-                        dirFormaOrganizarXML[i] = "Dia de emissão_" + ObjectUtil.GetSafeInteger(dhEmi.Day).ToString();
+                        dirFormaOrganizarXML[i] = "Dia de emissão_" + dhEmi.Day.ToString();
                         break;
                     case OrganizarXML.cnpjDest:
                         var nomeCnpjDest = string.Empty;
@@ -727,7 +727,7 @@ namespace DalneBex.DFE
         {
             #region Aplicar organização de arquivo
 
-            if (!File.Exists(Path.Combine(destinoArquivo)))
+            if (!File.Exists(destinoArquivo))
             {
                 if (moverArquivo)
                     File.Move(origemArquivo, destinoArquivo);

@@ -87,7 +87,7 @@ namespace DalneBex.Padrao
         {
             // Models with a "Nome" property display that property's value, empty while it is null.
             // Models without one display their Id, for example "0" before the first save.
-            return this.This.GetType().GetProperty("Nome") == null ? Id + "" : Convert.ToString(this.This.GetType().GetProperty("Nome").GetValue(this.This, null));
+            return GetType().GetProperty("Nome") == null ? Id.ToString() : Convert.ToString(GetType().GetProperty("Nome").GetValue(this, null));
         }
         /// <summary>
         /// Base does nothing and returns default(T). Each model overrides this to pick a DAO.
@@ -143,8 +143,7 @@ namespace DalneBex.Padrao
 
         public int ToInt32(IFormatProvider provider)
         {
-            int id = 0;
-            return id;
+            return 0;
         }
 
         public uint ToUInt32(IFormatProvider provider)

@@ -195,7 +195,7 @@ namespace DalneBex.Utilitarios
             if (obj == null || obj == DBNull.Value)
                 return false;
 
-            return obj.ToString() == "0" ? false : true;
+            return obj.ToString() != "0";
         }
 
         public static String GetSafeString(this Object obj)
@@ -218,7 +218,7 @@ namespace DalneBex.Utilitarios
             if (!Int32.TryParse(obj.ToString(), out valor))
                 return 0;
 
-            return Int32.Parse(obj.ToString());
+            return valor;
         }
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace DalneBex.Utilitarios
             string retorno;
 
             if (string.IsNullOrEmpty(obj.ToString()))
-                return retorno = obj.ToString();
+                return obj.ToString();
 
 
             switch (tpDoc)
@@ -249,7 +249,7 @@ namespace DalneBex.Utilitarios
                     retorno = Convert.ToUInt64(retorno).ToString("00000\\-000");
                     return retorno;
                 default:
-                    return retorno = obj.ToString();
+                    return obj.ToString();
             }
         }
 

@@ -186,7 +186,7 @@ namespace DalneBex.Utilitarios
         /// emissão, código, dígito verificador). Aceita o atributo Id com o prefixo NFe/CTe/MDFe;
         /// CHAVEACESSO devolve a chave sem prefixo. Texto sem 44 dígitos dá vazio.
         /// </summary>
-        public static string GetInfoChaveAcesso(string chaveAcesso, Enumerados.TipoInfoDFe tipoInfo)
+        public static string GetInfoChaveAcesso(string chaveAcesso, TipoInfoDFe tipoInfo)
         {
             StringBuilder digitos = new StringBuilder();
             foreach (char c in chaveAcesso ?? string.Empty)
@@ -199,27 +199,27 @@ namespace DalneBex.Utilitarios
 
             switch (tipoInfo)
             {
-                case Enumerados.TipoInfoDFe.UF:
+                case TipoInfoDFe.UF:
                     return chave.Substring(0, 2);
-                case Enumerados.TipoInfoDFe.AAMM:
+                case TipoInfoDFe.AAMM:
                     return chave.Substring(2, 4);
-                case Enumerados.TipoInfoDFe.ANO:
+                case TipoInfoDFe.ANO:
                     return chave.Substring(2, 2);
-                case Enumerados.TipoInfoDFe.MES:
+                case TipoInfoDFe.MES:
                     return chave.Substring(4, 2);
-                case Enumerados.TipoInfoDFe.CNPJ:
+                case TipoInfoDFe.CNPJ:
                     return chave.Substring(6, 14);
-                case Enumerados.TipoInfoDFe.MODELO:
+                case TipoInfoDFe.MODELO:
                     return chave.Substring(20, 2);
-                case Enumerados.TipoInfoDFe.SERIE:
+                case TipoInfoDFe.SERIE:
                     return chave.Substring(22, 3);
-                case Enumerados.TipoInfoDFe.NUMERONOTAFISCAL:
+                case TipoInfoDFe.NUMERONOTAFISCAL:
                     return chave.Substring(25, 9);
-                case Enumerados.TipoInfoDFe.TIPOEMISSAO:
+                case TipoInfoDFe.TIPOEMISSAO:
                     return chave.Substring(34, 1);
-                case Enumerados.TipoInfoDFe.CODIGONOTAFISCAL:
+                case TipoInfoDFe.CODIGONOTAFISCAL:
                     return chave.Substring(35, 8);
-                case Enumerados.TipoInfoDFe.DIGITOVERIFICADOR:
+                case TipoInfoDFe.DIGITOVERIFICADOR:
                     return chave.Substring(43, 1);
                 default:
                     return chave;
