@@ -15,7 +15,7 @@ namespace DalneBex
         {
             AppInfo.Configuracao = AppConfiguracao.CarregarConfiguracao();
             ConexaoDB.PrepararBanco();
-            Application.Run(new Form1());
+            Application.Run(new frmPrincipal());
         }
     }
 }

@@ -4,9 +4,9 @@ using System.Windows.Forms;
 
 namespace DalneBex
 {
-    public partial class Form1 : Form
+    public partial class frmPrincipal : Form
     {
-        public Form1()
+        public frmPrincipal()
         {
             // Applies the designer layout; keep it first in the constructor.
             InitializeComponent();

@@ -1,6 +1,6 @@
 namespace DalneBex
 {
-    partial class Form1
+    partial class frmPrincipal
     {
         /// <summary>
         /// Designer variable used to keep track of non-visual components.
@@ -30,12 +30,12 @@ namespace DalneBex
         {
             this.SuspendLayout();
             // 
-            // Form1
+            // frmPrincipal
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(284, 264);
-            this.Name = "Form1";
+            this.Name = "frmPrincipal";
             this.Text = "Form1";
             this.ResumeLayout(false);
 
